@@ -50,7 +50,7 @@ public class EventSystemController : MonoBehaviour {
 		return _Instance;
 	}
 
-	private IEnumerator start() {
+	private IEnumerator Start() {
 		yield return StartCoroutine(registerOrLogin());
 		if (isLoggedIn) {
 			loadEventSaves();

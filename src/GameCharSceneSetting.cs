@@ -4,6 +4,7 @@ using System.Collections.Generic;
 
 [System.Serializable]
 public class GameCharSceneInfo{
+	public enum GameControlType { SWIPE, BUTTON }
 	public string bundleID;
 	public PlayerController.playerCharacters ownedChar;
 	public string gameScene;

@@ -1145,7 +1145,7 @@ public class GameController : MonoBehaviour
 
 	public void playerEvent (PlayerController.playerEventType eventType, PlayerController player)
 	{
-		if (eventType == PlayerController.playerEventType.dying) 
+		if (eventType == PlayerController.playerEventType.playerDied) 
 		{
 			// Whether a dying player is offered a paid continue comes from the scene setting.
 			// Without it the run goes straight to the mission report and stats are committed at
@@ -1501,6 +1501,15 @@ public class GameController : MonoBehaviour
 			case GuiEvents.GuiEventType.PostScoreFB:
 				FlurryController.LogEvent ("@ Share Score in FaceBook");
 				Debug.Log("Share Score in FaceBook");
+				if(SocialNetworkingController.IsLoggedIn())
+				{
+					shareScoreToFB();
+				}
+				else
+				{
+					FacebookManager.sessionOpenedEvent += loginSucceededEvent;
+					SocialNetworkingController.loginWithRequestedPermissions(new string[]{"publish_actions"});
+				}
 				break;
 				
 			case GuiEvents.GuiEventType.CharacterStore:
@@ -1649,6 +1658,8 @@ public class GameController : MonoBehaviour
 			buttonResurrect.transform.gameObject.SetActiveRecursively(PlayerData.utilsResurrect > 0);
 		}
 
+		enableAd();
+
 		// Every GUI refresh logs the current state, including repeated refreshes of the same
 		// state.
 		FlurryController.LogEvent ("@ " + currentGameState);
@@ -1698,9 +1709,9 @@ public class GameController : MonoBehaviour
 
 	private string getDeathReasonDescriptionKey ()
 	{
-		// Random.Range with ints excludes the upper bound, so i is 1 to 3 and the "_4" keys are
-		// never chosen. Any death reason without a case falls through to the generic key.
-		int i = UnityEngine.Random.Range (1, 4);
+		// Random.Range with ints excludes the upper bound, so i is 1 to 4. Any death reason
+		// without a case falls through to the generic key.
+		int i = UnityEngine.Random.Range (1, 5);
 		switch (playerController.deathReason)
 		{
 			case PlayerController.playerCollisionResult.hitBomb:
@@ -2235,11 +2246,10 @@ public class GameController : MonoBehaviour
 
 	private void onFBLoggedIn()
 	{
-		// If the pending score is higher than the best score, the current run score is posted, not
-		// the pending one.
-		if(PlayerData.pendToPostHighestScore > PlayerData.highestScore )
+		// A best score that failed to post is posted now, while it is still the best one.
+		if(PlayerData.pendToPostHighestScore >= PlayerData.highestScore )
 		{
-			FBLeaderboardController.GetInstance().postScore(_currentScore);
+			FBLeaderboardController.GetInstance().postScore(PlayerData.pendToPostHighestScore);
 		}
 
 		if(GoogleGameController.GetInstance().isAuthenticated())

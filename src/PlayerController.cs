@@ -870,7 +870,7 @@ public class PlayerController : MonoBehaviour
 		if(gameController.currentGameState != GameController.gameState.playing)
 			return;
 		
-        if (_currentCell.type == RoadCell.cellType.I_Tile_Tunnel && gameController.road.themeChangeState != RoadController.themeState.notShowing)
+        if (_currentCell.type == RoadCell.cellType.I_Tile_Tunnel && gameController.road.themeChangeState != RoadController.themeChangeStates.inactive)
         {
             gameController.gameCamera.camMode = CameraController.cameraMode.tunnel;
         }

@@ -88,7 +88,7 @@ public class StatsDisplay : MonoBehaviour
     private IEnumerator showTotalGames(float time)
     {
         this.totalGames.enabled = false;
-        this.totalGames.text = PlayerData.totalCoins.ToString();
+        this.totalGames.text = PlayerData.totalGames.ToString();
         yield return new WaitForSeconds(time);
         this.totalGames.enabled = true;
         this.totalGames.gameObject.AddComponent<TypewriterEffect>().charsPerSecond = this.showWordSpeed;

@@ -1,0 +1,7 @@
+// Stand-in for NGUI's UISprite: a widget showing a named sprite of an atlas.
+using UnityEngine;
+
+public class UISprite : UIWidget
+{
+	public string spriteName = string.Empty;
+}
