@@ -72,16 +72,20 @@ public static partial class Scenes
 	{
 		road.roadThemes = new List<RoadTheme>
 		{
-			Theme("theme_ice", 0, new Color(0.75f, 0.85f, 1f)),
-			Theme("theme_forest", 1, new Color(0.35f, 0.6f, 0.3f)),
-			Theme("theme_desert", 2, new Color(0.95f, 0.8f, 0.5f)),
+			Theme(road, "theme_ice", 0, new Color(0.75f, 0.85f, 1f)),
+			Theme(road, "theme_forest", 1, new Color(0.35f, 0.6f, 0.3f)),
+			Theme(road, "theme_desert", 2, new Color(0.95f, 0.8f, 0.5f)),
 		};
 		Fill(road, null);
 	}
 
-	private static RoadTheme Theme(string name, int index, Color color)
+	private static RoadTheme Theme(RoadController road, string name, int index, Color color)
 	{
-		return new RoadTheme { themeName = name, themeIndex = index, backGroundColor = color };
+		RoadTheme theme = Make(name, road.gameObject).AddComponent<RoadTheme>();
+		theme.themeName = name;
+		theme.themeIndex = index;
+		theme.backGroundColor = color;
+		return theme;
 	}
 
 	/// <summary>A character prefab: the runner with its gear, wings, effects and clips.</summary>

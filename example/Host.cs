@@ -26,7 +26,7 @@ public class Host
 		Engine.Reset();
 		ClearStaticEvents();
 		Engine.SceneBuilder = Scenes.Build;
-		Engine.BuildScene(() => Scenes.Build(scene));
+		Application.LoadLevel(scene);
 		Wait(1.5f);
 	}
 
@@ -117,7 +117,7 @@ public class Host
 		{
 			if (!GUI.buttons.Contains(name)) return "nothing to click: " + name;
 			GUI.Click(name);
-			Wait(FrameTime);
+			Wait(2 * FrameTime);
 			return string.Empty;
 		}
 		go.SendMessage("OnPress", true);
@@ -158,8 +158,10 @@ public class Host
 		int split = arg.LastIndexOf(' ');
 		GameObject go = split > 0 ? Find(arg.Substring(0, split)) : null;
 		UISlider slider = go == null ? null : go.GetComponent<UISlider>();
-		if (slider == null) return "no slider: " + arg;
-		slider.sliderValue = Float(arg.Substring(split + 1));
+		UIScrollBar bar = go == null ? null : go.GetComponent<UIScrollBar>();
+		if (slider == null && bar == null) return "no slider: " + arg;
+		if (slider != null) slider.sliderValue = Float(arg.Substring(split + 1));
+		else bar.scrollValue = Float(arg.Substring(split + 1));
 		Wait(FrameTime);
 		return string.Empty;
 	}

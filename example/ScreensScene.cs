@@ -96,6 +96,9 @@ public static partial class Scenes
 		MissionDisplay missionDisplay = Add<MissionDisplay>("MissionDisplay", missions);
 		missionDisplay.missionButtonPrefab = MissionPrefab();
 		Fill(missionDisplay, null);
+		CameraSlider slider = Make("MissionsScrollBar", missions).AddComponent<CameraSlider>();
+		slider.scrollBar = slider.gameObject.AddComponent<UIScrollBar>();
+		slider.draggableCamera = gc.uiDraggableCam_Missions;
 		Button(E.MainMenu, missions);
 
 		BuildStore(gc, ui, hud);

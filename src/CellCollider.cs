@@ -20,7 +20,7 @@ public class CellCollider : MonoBehaviour
 
 	private const float _zoneStart = 0.4f, _zoneEnd = 0.6f;
 	///past this a short gap jump still catches the far edge
-	private const float _gapOnlyJust = 0.55f;
+	private const float _gapOnlyJust = 0.5f;
 	///lean needed to clear a side hole or a bomb, and the least that only stumbles
 	private const float _leanClear = 0.25f, _leanStumble = 0.1f;
 

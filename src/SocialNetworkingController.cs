@@ -10,12 +10,6 @@ public static class SocialNetworkingController
 	public static event Action OnSuccessedLogin;
 	public static event Action OnLogout;
 
-	static SocialNetworkingController()
-	{
-		// Listens for the whole run; the handlers are static.
-		FacebookManager.sessionOpenedEvent += onSessionOpened;
-	}
-
 	public static bool IsLoggedIn()
 	{
 		return Facebook.instance.isSessionValid();
@@ -23,6 +17,9 @@ public static class SocialNetworkingController
 
 	public static void loginWithRequestedPermissions(string[] permissions)
 	{
+		// Every login goes through here; listening once is enough.
+		FacebookManager.sessionOpenedEvent -= onSessionOpened;
+		FacebookManager.sessionOpenedEvent += onSessionOpened;
 		Facebook.instance.login(permissions);
 	}
 

@@ -58,6 +58,8 @@ namespace HTTP
 		{
 			try
 			{
+				// Only this machine is reached, as on a closed network.
+				if (!WWW.IsLocal(new Uri(uri))) throw new HttpRequestException("Could not resolve host: " + new Uri(uri).Host);
 				HttpRequestMessage message = new HttpRequestMessage(new HttpMethod(method), uri);
 				foreach (KeyValuePair<string, string> h in _headers)
 				{
