@@ -18,7 +18,7 @@ public static partial class Scenes
 		gc.dialogInfo_TitleScreenMoreGame = Dialog("TitleScreenMoreGame", hud, g, null, null);
 		gc.DialogInfo_TitleScreenTopScore = Dialog("TitleScreenTopScore", hud, g, null, null);
 		gc.topScoreLabelInTitle = Label("TopScore", title);
-		foreach (E e in new[] { E.TapToStart, E.Options, E.Mission, E.Store, E.CharacterStore, E.IAP, E.Facebook, E.Privacy })
+		foreach (E e in new[] { E.TapToStart, E.Options, E.Mission, E.Store, E.CharacterStore, E.IAP, E.Facebook, E.LeaderBoard, E.Privacy })
 			Button(e, title);
 		foreach (GoogleGameBtnType t in new[] { GoogleGameBtnType.Login, GoogleGameBtnType.LeaderBoard, GoogleGameBtnType.Achievement })
 			Add<GoogleGameBtn>("Google" + t, title).googleGameBtnType = t;
@@ -256,7 +256,7 @@ public static partial class Scenes
 			}
 			controller.upgradeBtnControllers.Add(row);
 		}
-		Fill(controller, null);
+		Fill(controller, shop);
 		Button(E.BackMenuFromCharacterStore, shop);
 		Button(E.CharStoreToStart, shop);
 		Button(E.IAP, shop);

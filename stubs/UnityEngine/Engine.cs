@@ -15,7 +15,7 @@ namespace UnityEngine
 		private static readonly List<Component> _behaviours = new List<Component>();
 		private static readonly List<KeyValuePair<Object, float>> _destroyQueue = new List<KeyValuePair<Object, float>>();
 		private static readonly List<Invocation> _invokes = new List<Invocation>();
-		private static readonly Dictionary<string, MethodInfo> _methods = new Dictionary<string, MethodInfo>();
+		private static readonly Dictionary<(Type, string), MethodInfo> _methods = new Dictionary<(Type, string), MethodInfo>();
 		private static List<Component> _deferred;
 		private static string _pendingLevel;
 
@@ -188,7 +188,7 @@ namespace UnityEngine
 		private static void Broadcast(string message)
 		{
 			foreach (Component c in _behaviours.ToArray())
-				if (c.started && c.isRunning) Call(c, message, null, false);
+				if (c.started && Find(c.GetType(), message) != null && c.isRunning) Call(c, message, null, false);
 		}
 
 		/// <summary>
@@ -226,7 +226,7 @@ namespace UnityEngine
 
 		private static MethodInfo Find(Type type, string name)
 		{
-			string key = type.FullName + ":" + name;
+			(Type, string) key = (type, name);
 			MethodInfo m;
 			if (_methods.TryGetValue(key, out m)) return m;
 			for (Type t = type; t != null && m == null; t = t.BaseType)
