@@ -18,6 +18,7 @@ public static partial class Scenes
 		Fill(gc, null, "musicTitle", "audioUseUtility", "audioStar1", "audioStar2", "audioStar3", "floor", "defaultCamTarget", "p_openingEffect", "color_avaliable");
 		gc.color_avaliable = Color.white;
 		gc.color_unavaliable = new Color(0.5f, 0.5f, 0.5f, 1f);
+		gc._IsQuestionContinueMode = questionContinue;
 
 		// cameras
 		GameObject cam = Make("Main Camera", root);

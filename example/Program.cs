@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// The start: does the engine's part. It builds the first scene, runs frames and reads typed
 /// commands, one a line, from standard input.
-/// Options: --scene NAME (Init by default), --events-api URL, --save DIR.
+/// Options: --scene NAME (Init by default), --events-api URL, --save DIR, --question-continue.
 /// </summary>
 public static class Program
 {
@@ -11,9 +11,11 @@ public static class Program
 	{
 		string scene = "Init";
 		string save = null;
-		for (int i = 0; i + 1 < args.Length; i++)
+		for (int i = 0; i < args.Length; i++)
 		{
-			if (args[i] == "--scene") scene = args[++i];
+			if (args[i] == "--question-continue") Scenes.questionContinue = true;
+			else if (i + 1 >= args.Length) break;
+			else if (args[i] == "--scene") scene = args[++i];
 			else if (args[i] == "--events-api") Scenes.eventsApi = args[++i];
 			else if (args[i] == "--save") save = args[++i];
 		}

@@ -14,6 +14,9 @@ public static partial class Scenes
 	/// <summary>The events API the game registers with (--events-api).</summary>
 	public static string eventsApi;
 
+	/// <summary>Whether a death asks a question to continue (--question-continue).</summary>
+	public static bool questionContinue;
+
 	public static void Build(string name)
 	{
 		switch (name)
@@ -52,6 +55,8 @@ public static partial class Scenes
 		setting.GameCharSceneInfoList = new List<GameCharSceneInfo> { info };
 
 		Make("GoogleGameController", null).AddComponent<GoogleGameController>();
+		// The Facebook app the game is registered as: its scores carry the app's namespace.
+		Facebook.instance.appNamespace = AppConfigController.GetCurrentAppConfig().facebookNamespace;
 		Make("FBLeaderboardController", null).AddComponent<FBLeaderboardController>();
 		EventSystemController events = Make("EventSystemController", null).AddComponent<EventSystemController>();
 		if (eventsApi != null) events.apiURLPrefix = eventsApi;

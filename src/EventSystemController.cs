@@ -43,6 +43,7 @@ public class EventSystemController : MonoBehaviour {
 			DestroyImmediate(this.gameObject);
 			return;
 		}
+		DontDestroyOnLoad(this.gameObject);
 		_Instance = this;
 	}
 
@@ -55,6 +56,7 @@ public class EventSystemController : MonoBehaviour {
 		if (isLoggedIn) {
 			loadEventSaves();
 			yield return StartCoroutine(fetchEvents());
+			loadEventBanner();
 		}
 	}
 

@@ -23,7 +23,7 @@ public class PowerupsController : MonoBehaviour
 	///look of a pickup (optional; a blank object otherwise)
 	public GameObject pickupPrefab;
 	///least number of cells between two pickups
-	public int cellsBetweenPickups = 15;
+	public int cellsBetweenPickups = 40;
 
 	private class Pickup
 	{

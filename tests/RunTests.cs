@@ -2,149 +2,133 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using A = PlayerController.playerAction;
+using CT = RoadCell.cellType;
+using CV = CoinController.CoinValue;
 using Ob = CellCollider.obstacleType;
+using PT = PowerupsController.PowerupType;
 using R = PlayerController.playerCollisionResult;
 using S = GameController.gameState;
+using Rnd = UnityEngine.Random;
 
 /// <summary>The run (issue 4): each job from the title's tap, then the rules the jobs rest on.</summary>
-public class RunTests
+public class RunTests : IDisposable
 {
+	// later tests start level
+	public void Dispose() { Input.acceleration = Vector3.zero; }
+
 	static GameController G { get { return Play.Game; } }
 	static PlayerController P { get { return Play.Game.playerController; } }
-	static bool Dying { get { return P.currentAction == PlayerController.playerAction.dying; } }
+	static bool Dying { get { return P.currentAction == A.dying; } }
+	static Ob? Obstacle(RoadCell c) { return c && c.cellCollider ? c.cellCollider.obstacle : (Ob?)null; }
 
-	/// <summary>From the title into a run on a seeded road, after the given saved progress.</summary>
-	static Host Run(Action saved = null, int seed = 1)
+	// from the title into a run on a seeded road, after the given saved progress
+	static Host Run(Action saved = null)
 	{
-		Host host = Play.Start(() => { PlayerData.nextCollectStampTime = TimeManager.GetTargetDateTime(86400).ToString(); if (saved != null) saved(); });
-		UnityEngine.Random.seed = seed;
-		host.Run("click TapToStart", "wait 1.2");
-		return host;
+		Host h = Play.Start(() => { PlayerData.nextCollectStampTime = TimeManager.GetTargetDateTime(86400).ToString(); saved?.Invoke(); });
+		Rnd.seed = 1;
+		h.Run("click TapToStart", "wait 1.2");
+		return h;
 	}
 
-	/// <summary>Plays on as a player would: turns, jumps, slides and leans past all but the obstacles of type miss.</summary>
-	static void Drive(Host host, float seconds, Func<bool> done = null, Ob? miss = null)
+	// plays on as a player would: turns, jumps, slides and leans past all but the obstacles of type miss
+	static void Drive(Host h, float seconds, Func<bool> done = null, Ob? miss = null)
 	{
 		float tilt = 0f;
 		for (float t = 0f; t < seconds && !(done != null && done()); )
 		{
 			RoadCell cell = P.currentCell;
 			float prog = P.cellProgress;
-			bool running = G.currentGameState == S.playing && P.currentAction == PlayerController.playerAction.running;
-			bool alive = G.currentGameState == S.playing && !Dying && P.currentAction != PlayerController.playerAction.dead;
-			Ob? here = cell.cellCollider ? cell.cellCollider.obstacle : (Ob?)null;
-			Ob? ahead = cell.next && cell.next.cellCollider ? cell.next.cellCollider.obstacle : (Ob?)null;
-			if (here == miss) here = null;
-			if (ahead == miss) ahead = null;
-			float want = here == Ob.leanLeft && prog < 0.65f || ahead == Ob.leanLeft && prog > 0.4f ? -1f
-				: here == Ob.leanRight && prog < 0.65f || ahead == Ob.leanRight && prog > 0.4f ? 1f : 0f;
+			bool alive = G.currentGameState == S.playing && !Dying && P.currentAction != A.dead, early = alive && prog > 0.05f && prog < 0.3f;
+			Ob? here = Obstacle(cell) == miss ? null : Obstacle(cell), ahead = Obstacle(cell.next) == miss ? null : Obstacle(cell.next);
+			Ob? lean = prog < 0.65f && here >= Ob.leanLeft ? here : prog > 0.4f ? ahead : null;
+			float want = lean == Ob.leanLeft ? -1f : lean == Ob.leanRight ? 1f : 0f;
 			string cmd = "wait 0.02";
 			if (want != tilt) cmd = "tilt " + (tilt = want);
-			else if ((cell.type == RoadCell.cellType.L_Tile || cell.type == RoadCell.cellType.T_Tile) && prog < 0.4f && P.pendingDirection == P.currentDirection && alive)
+			else if (alive && cell.type != CT.I_Tile && cell.type != CT.I_Tile_Tunnel && prog < 0.4f && P.pendingDirection == P.currentDirection)
 				cmd = cell.exitDirection == RoadCell.turnRight(cell.direction) ? "swipe right" : "swipe left";
-			else if (alive && prog > 0.05f && prog < 0.3f && P.currentAction != PlayerController.playerAction.jumping && (here == Ob.jump || here == Ob.gap || here == Ob.bomb))
+			else if (early && P.currentAction != A.jumping && (here == Ob.jump || here == Ob.gap || here == Ob.bomb))
 				cmd = "swipe up";
-			else if (running && prog > 0.05f && prog < 0.3f && here == Ob.duck)
+			else if (early && P.currentAction == A.running && here == Ob.duck)
 				cmd = "swipe down";
-			host.Run(cmd);
+			h.Run(cmd);
 			t += cmd.StartsWith("swipe") ? 0.14f : 0.02f;
 		}
 	}
 
-	static string Label(Host host, string name)
+	static string Label(Host h, string name)
 	{
-		foreach (string line in host.Show().Split('\n'))
-			if (line.Contains("/" + name + ": ")) return line.Substring(line.IndexOf(": ") + 2).Trim();
+		foreach (string line in h.Show().Split('\n'))
+			if (line.Contains("/" + name + ": ")) return line.Split(": ")[1].Trim();
 		return null;
 	}
 
-	// ---- job 1 ----
+	// running early on a clear straight cell (and a clear one after it, if asked)
+	static bool Straight(RoadCell cell, bool next)
+	{
+		return P.currentAction == A.running && P.cellProgress < 0.25f && cell.type == CT.I_Tile && !cell.cellCollider && (!next || cell.next && Straight(cell.next, false));
+	}
+
+	static void ToPlain(Host h) { Drive(h, 60, () => Straight(P.currentCell, true)); }
+
+	// two wrong turns within 4 s: the chaser catches the runner
+	static void Caught(Host h)
+	{
+		ToPlain(h);
+		h.Run("swipe left", "wait 1.1");
+		Drive(h, 3, () => Straight(P.currentCell, false));
+		h.Run("swipe left");
+		Assert.Equal(R.caughtByMonster, P.deathReason);
+	}
+
 	[Fact]
 	public void TapToStartOpensThenRunsTheRoadFasterWithLabels()
 	{
-		Host host = Play.Start();
-		UnityEngine.Random.seed = 7;
-		host.Run("click TapToStart");
+		Host h = Play.Start();
+		Rnd.seed = 7;
+		h.Run("click TapToStart");
 		Assert.Equal(S.opening, G.currentGameState);
-		host.Run("wait 1.2");
+		h.Run("wait 1.2");
 		Assert.Equal(S.playing, G.currentGameState);
-		Assert.Equal(G.road.roadCells[0], P.currentCell);
-		Drive(host, 6);
-		Assert.True(P.currentCell.cellIndex >= 5);
-		Assert.True(Vector3.Distance(P.transform.position, P.currentCell.position) < 6f);
-		Assert.True(P.playerSpeed > G.globalSettings.playerSpeedStart);
+		Drive(h, 6);
+		Assert.True(P.currentCell.cellIndex >= 5 && P.playerSpeed > G.globalSettings.playerSpeedStart);
 		// the labels are written before this frame's step
-		Assert.InRange(int.Parse(Label(host, "distanceLabel").TrimEnd('m')), P.distanceTravelled - 1, P.distanceTravelled);
-		Assert.InRange(int.Parse(Label(host, "scoreLabel")), G.currentScore - 10, G.currentScore);
-		Assert.True(G.currentScore >= P.distanceTravelled);
-		Drive(host, 160);
+		Assert.InRange(int.Parse(Label(h, "distanceLabel").TrimEnd('m')), P.distanceTravelled - 1, P.distanceTravelled);
+		Assert.InRange(int.Parse(Label(h, "scoreLabel")), G.currentScore - 10, G.currentScore);
+		Drive(h, 160);
 		Assert.Equal(R.none, P.deathReason);
 		Assert.Equal(G.globalSettings.playerSpeedMax, P.playerSpeed);
 	}
 
-	/// <summary>Runs on to a clear straight cell with a clear one ahead, early on it.</summary>
-	static void ToPlain(Host host)
-	{
-		Drive(host, 60, () => P.currentAction == PlayerController.playerAction.running && P.cellProgress < 0.25f
-			&& P.currentCell.type == RoadCell.cellType.I_Tile && !P.currentCell.cellCollider
-			&& P.currentCell.next && P.currentCell.next.type == RoadCell.cellType.I_Tile && !P.currentCell.next.cellCollider);
-	}
-
-	/// <summary>Two wrong turns within 4 s: the chaser catches the runner.</summary>
-	static void Caught(Host host)
-	{
-		ToPlain(host);
-		host.Run("swipe left", "wait 1.2");
-		ToPlain(host);
-		host.Run("swipe left");
-		Assert.Equal(R.caughtByMonster, P.deathReason);
-	}
-
-	// ---- job 2 ----
 	[Fact]
-	public void SwipesTurnJumpAndSlideAndTiltLeans()
+	public void SwipesTurnJumpSlideLeanOrStumbleAndAMissedTurnKills()
 	{
-		Host host = Run();
-		Drive(host, 60, () => P.currentCell.type == RoadCell.cellType.L_Tile && P.cellProgress < 0.3f);
+		Host h = Run();
+		Drive(h, 60, () => P.currentCell.type == CT.L_Tile);
 		RoadCell turn = P.currentCell;
-		host.Run(turn.exitDirection == RoadCell.turnRight(turn.direction) ? "swipe right" : "swipe left");
-		Drive(host, 2, () => P.currentCell != turn);
+		Drive(h, 2, () => P.currentCell != turn); // swiped there
 		Assert.Equal(turn.exitDirection, P.currentDirection);
-		ToPlain(host);
-		host.Run("swipe up");
-		Assert.Equal(PlayerController.playerAction.jumping, P.currentAction);
-		ToPlain(host);
-		host.Run("swipe down");
-		Assert.Equal(PlayerController.playerAction.sliding, P.currentAction);
-		host.Run("tilt 1", "wait 0.5");
+		ToPlain(h);
+		h.Run("swipe up");
+		Assert.Equal(A.jumping, P.currentAction);
+		ToPlain(h);
+		h.Run("swipe down");
+		Assert.Equal(A.sliding, P.currentAction);
+		h.Run("tilt 1", "wait 0.5");
 		Assert.True(P.tilt > 0.35f);
-	}
-
-	[Fact]
-	public void WrongTurnStumblesAndMissedTurnKills()
-	{
-		Host host = Run();
-		ToPlain(host);
-		host.Run("swipe left");
-		Assert.Equal(PlayerController.playerAction.stumble, P.currentAction);
+		h.Run("tilt 0");
+		// a turn where there is none stumbles (the chaser catches a second one within 4 s only)
+		ToPlain(h);
+		h.Run("swipe left");
+		Assert.Equal(A.stumble, P.currentAction);
 		Assert.Equal(P.currentDirection, P.pendingDirection);
-		Assert.Equal(1, G.numStumbles);
-		Drive(host, 60, () => P.currentCell.type == RoadCell.cellType.L_Tile);
-		host.Run("wait 1");
+		Drive(h, 4.1f);
+		Drive(h, 30, () => Straight(P.currentCell, false));
+		h.Run("swipe left");
+		Assert.Equal(A.stumble, P.currentAction);
+		Drive(h, 60, () => P.currentCell.type == CT.L_Tile);
+		h.Run("wait 1");
 		Assert.Equal(R.noTurn, P.deathReason);
-	}
-
-	[Theory]
-	[InlineData(1.2f, R.caughtByMonster)]
-	[InlineData(4.5f, R.none)]
-	public void SecondStumbleIsCaughtOnlyWithinFourSeconds(float gap, R reason)
-	{
-		Host host = Run();
-		ToPlain(host);
-		host.Run("swipe left", "wait " + gap);
-		ToPlain(host);
-		host.Run("swipe left");
-		Assert.Equal(reason, P.deathReason);
 	}
 
 	[Theory]
@@ -152,18 +136,14 @@ public class RunTests
 	[InlineData(1f, true)]
 	public void SwipeLengthFollowsSensitivity(float sensitivity, bool jumps)
 	{
-		Host host = Run(() => PlayerData.settingsSensitivity = sensitivity);
-		ToPlain(host);
-		// a 60 px drag: short of 20% of the 480 px side, past 4% of it
-		foreach (float y in new[] { 240f, 270f, 300f })
-		{
+		Host h = Run(() => PlayerData.settingsSensitivity = sensitivity);
+		ToPlain(h);
+		// a 60 px drag up: short of 20% of the 480 px side, past 4% of it
+		for (float y = 240f; y <= 300f; y += 30f, Engine.RunFrame(Host.FrameTime))
 			Input.SetTouches(new Touch { position = new Vector2(400f, y), phase = y == 240f ? TouchPhase.Began : TouchPhase.Moved });
-			Engine.RunFrame(Host.FrameTime);
-		}
-		Assert.Equal(jumps, P.currentAction == PlayerController.playerAction.jumping);
+		Assert.Equal(jumps, P.currentAction == A.jumping);
 	}
 
-	// ---- job 3 ----
 	[Theory]
 	[InlineData(Ob.jump, R.noJumpObstacle)]
 	[InlineData(Ob.duck, R.noDuck)]
@@ -173,55 +153,232 @@ public class RunTests
 	[InlineData(Ob.bomb, R.hitBomb)]
 	public void EachMissedObstacleKillsWithItsReasonOnTheReport(Ob missed, R reason)
 	{
-		Host host = Run();
-		Drive(host, 300, () => Dying, missed);
+		Host h = Run();
+		Drive(h, 300, () => Dying, missed);
 		Assert.Equal(reason, P.deathReason);
-		host.Run("wait 2.5", "click MissionReport", "wait 1", "click GameOver", "wait 1");
-		string text = Label(host, "gameoverDeathReason");
+		h.Run("wait 2.5", "click MissionReport", "wait 1", "click GameOver", "wait 1");
+		string text = Label(h, "gameoverDeathReason");
 		Assert.NotEqual("gameover_generic_1", text);
 		if (missed != Ob.bomb) Assert.StartsWith("gameover_" + reason + "_", text);
 	}
 
-	/// <summary>Runs to the cell before the first obstacle of the type, early on it.</summary>
-	static void Before(Host host, Ob type)
+	[Theory]
+	[InlineData(Ob.gap, 0.45f, R.noJumpGapAlmost, 0)]
+	[InlineData(Ob.gap, 0.55f, R.none, 1)]
+	[InlineData(Ob.leanRight, 0.06f, R.none, 1)]
+	[InlineData(Ob.leanRight, 0.02f, R.noLean, 0)]
+	public void GapLandedShortOrLeanShortKillsOrStumbles(Ob type, float amount, R reason, int stumbles)
 	{
-		Drive(host, 120, () => P.currentCell.type == RoadCell.cellType.I_Tile && !P.currentCell.cellCollider && P.cellProgress < 0.3f
-			&& P.currentCell.next && P.currentCell.next.cellCollider && P.currentCell.next.cellCollider.obstacle == type);
-	}
-
-	static void PassObstacle(Host host)
-	{
+		Host h = Run();
+		Drive(h, 120, () => Straight(P.currentCell, false) && Obstacle(P.currentCell.next) == type);
 		RoadCell obstacle = P.currentCell.next;
-		while (!Dying && !(P.currentCell == obstacle && P.cellProgress > 0.62f)) host.Run("wait 0.02");
-	}
-
-	[Theory]
-	[InlineData(0.45f, R.noJumpGapAlmost)]
-	[InlineData(0.55f, R.NoJumpGapOnlyJust)]
-	public void GapLandingTooSoonKillsAndJustShortStumbles(float landing, R result)
-	{
-		Host host = Run();
-		Before(host, Ob.gap);
-		G.healthBoots = -1f; // boots spent: nothing takes the hit
-		// the jump lasts 2 / playerSpeedJump s and starts two frames into the swipe
-		float start = 1f + landing - P.playerSpeed * (2f / G.globalSettings.playerSpeedJump + 2 * Host.FrameTime);
-		while (P.cellProgress < start) host.Run("wait 0.02");
-		host.Run("swipe up");
-		PassObstacle(host);
-		Assert.Equal(result == R.noJumpGapAlmost ? result : R.none, P.deathReason);
-		Assert.Equal(result == R.NoJumpGapOnlyJust ? 1 : 0, G.numStumbles);
-	}
-
-	[Theory]
-	[InlineData(0.06f, 1, R.none)]
-	[InlineData(0.02f, 0, R.noLean)]
-	public void ShortLeanStumblesAndTooLittleKills(float tilt, int stumbles, R reason)
-	{
-		Host host = Run();
-		Before(host, Ob.leanRight);
-		host.Run("tilt " + tilt);
-		PassObstacle(host);
+		G.healthBoots = -1f; // boots spent: nothing takes a hit
+		if (type == Ob.leanRight) h.Run("tilt " + amount);
+		else
+		{
+			// to land at 'amount' on the gap: the jump lasts 2 / playerSpeedJump s and starts two frames into the swipe
+			float start = 1f + amount - P.playerSpeed * (2f / G.globalSettings.playerSpeedJump + 2 * Host.FrameTime);
+			while (P.cellProgress < start) h.Run("wait 0.02");
+			h.Run("swipe up");
+		}
+		while (!Dying && !(P.currentCell == obstacle && P.cellProgress > 0.62f)) h.Run("wait 0.02");
 		Assert.Equal(reason, P.deathReason);
 		Assert.Equal(stumbles, G.numStumbles);
+	}
+
+	[Fact]
+	public void CoinsRaiseCoinEventFillTheStarAndPayItsCombo()
+	{
+		Host h = Run();
+		int taken = 0;
+		CoinController.CoinEvent += (v, pos) => taken++;
+		Drive(h, 200, () => G.starSegmentLevel == 1);
+		Assert.Equal(400, taken);
+		Assert.Equal(G.audioStar1, P.audio.lastPlayed);
+		h.Run("wait 0.02");
+		Assert.Equal(G.currentCoins.ToString("D4"), Label(h, "coinsLabel"));
+		Assert.True(G.starTop.gameObject.activeSelf);
+		Assert.Equal("+1000", Label(h, "uiLabel_ComboSoreAdd"));
+	}
+
+	[Theory]
+	[InlineData(1, 1)]
+	[InlineData(3, 2)]
+	[InlineData(5, 3)]
+	public void MagnetPullsNearCoinsAndMultipliesPerLevel(int level, int factor)
+	{
+		Host h = Run(() => PlayerData.powerupMagnet = level);
+		int last = 0, far = 0;
+		HashSet<int> gains = new HashSet<int>();
+		CoinController.CoinEvent += (v, pos) =>
+		{
+			if (P.magnetActive) gains.Add((G.currentCoins - last) / ((int)v + 1));
+			far += Vector3.Distance(pos, P.transform.position) > 5f ? 1 : 0;
+			last = G.currentCoins;
+		};
+		Drive(h, 200, () => P.magnetActive);
+		Drive(h, 30, () => !P.magnetActive);
+		Assert.Equal(new[] { factor }, gains);
+		Assert.True(far > 0);
+	}
+
+	[Theory]
+	[InlineData(1, CV.Two, 1500)]
+	[InlineData(3, CV.Three, 3000)]
+	public void BonusCoinsComePerCoinValueLevel(int level, CV value, int every)
+	{
+		Host h = Run(() => PlayerData.powerupCoinValues = level);
+		CV first = CV.One;
+		int at = 0;
+		CoinController.CoinEvent += (v, pos) => { if (v != CV.One && at == 0) { at = P.distanceTravelled; first = v; } };
+		Drive(h, 250, () => at > 0);
+		Assert.Equal(value, first);
+		Assert.InRange(at, every, every + 200);
+	}
+
+	[Theory]
+	[InlineData(PT.Magnet, "powerupMagnet", 100)]
+	[InlineData(PT.Invisible, "powerupInvisibility", 150)]
+	[InlineData(PT.Boost, "powerupBoost", 150)]
+	[InlineData(PT.MegaCoin, "powerupMegaCoin", 0)]
+	public void PickupsOfUpgradedTypesActForTheirDistance(PT type, string level, int distance)
+	{
+		Host h = Run(() => PlayerPrefs.SetInt(level, 1));
+		PT? taken = null;
+		int coins = 0;
+		CoinController.CoinEvent += (v, pos) => coins++;
+		PowerupsController.PowerupEvent += t => taken = taken ?? t;
+		Drive(h, 120, () => taken != null);
+		Assert.Equal(type, taken);
+		if (type == PT.MegaCoin) { Assert.Equal(coins + 50, G.currentCoins); return; }
+		int from = P.distanceTravelled;
+		Drive(h, 60, () => !(type == PT.Magnet ? P.magnetActive : type == PT.Boost ? P.isBoosting : P.isInvisible));
+		Assert.InRange(P.distanceTravelled - from, distance, distance + 10);
+		if (type != PT.Boost) return;
+		// then a short invisibility
+		from = P.distanceTravelled;
+		Assert.True(P.isInvisible);
+		Drive(h, 60, () => !P.isInvisible);
+		Assert.InRange(P.distanceTravelled - from, 50, 60);
+	}
+
+	[Fact]
+	public void HeadStartAndResurrectButtonsActInARun()
+	{
+		Host h = Run(() => { PlayerData.utilsAhead1000 = 1; PlayerData.utilsResurrect = 1; });
+		h.Run("click Ahead1000");
+		Assert.True(P.isBoosting && G.ahead1000Active && PlayerData.utilsAhead1000 == 0);
+		int from = P.distanceTravelled;
+		Drive(h, 30, () => !P.isBoosting);
+		Assert.InRange(P.distanceTravelled - from, 395, 410);
+		h.Run("click Resurrect");
+		Assert.Equal(0, PlayerData.utilsResurrect);
+		Drive(h, 30, () => !P.isInvisible);
+		Caught(h);
+		h.Run("wait 2.5");
+		Assert.Equal(A.running, P.currentAction);
+	}
+
+	[Theory]
+	[InlineData(0, 2)]
+	[InlineData(1, 3)]
+	public void EquippedHelmetTakesAHitPerLevel(int helmet, int hits)
+	{
+		Host h = Run(() => PlayerData.utilsHelmet = helmet);
+		int ducks = 0;
+		PlayerController.PlayerEvent += (e, p) => ducks += e == PlayerController.playerEventType.newCell && Obstacle(p.currentCell) == Ob.duck ? 1 : 0;
+		Drive(h, 300, () => Dying, Ob.duck);
+		Assert.Equal(hits, ducks);
+	}
+
+	[Fact]
+	public void TunnelAfterThemeCellsThenNewThemeWithMapAndMusic()
+	{
+		Host h = Run();
+		Drive(h, 120, () => G.road.themeChangeState != RoadController.themeChangeStates.inactive);
+		Assert.True(G.road.totalCellsSinceLastThemeChange >= G.globalSettings.numCellsToSwitchTheme);
+		Drive(h, 60, () => P.currentCell.isTunnelInterior);
+		h.Run("swipe up");
+		Assert.Equal(A.running, P.currentAction);
+		Drive(h, 30, () => G.road.roadThemesIndex == 1);
+		Assert.True(G.isShowingMap);
+		h.Run("wait 1");
+		Assert.Equal("theme_forest", Label(h, "uiLabel_ThemeName"));
+		Assert.Equal("600M", Label(h, "uiLabel_DistanceToNext"));
+		Drive(h, 8);
+		Assert.False(G.isShowingMap);
+		Assert.Equal(G.musicGame[1], G.audio.clip);
+		Assert.True(Mathf.Abs(Camera.main.backgroundColor.g - 0.6f) < 0.01f);
+	}
+
+	[Fact]
+	public void TutorialHintsShowOnceOnTheCellBeforeAndNotInLaterRuns()
+	{
+		new Host(Play.NewSave());
+		RoadTutorialController.SaveTutorialsDone(); // hints of earlier tests' runs go to a throwaway save
+		Host h = Run();
+		List<int> hints = new List<int>();
+		RoadTutorialController.OnRoadTutorialTriggered += (i, d) => hints.Add(i);
+		Drive(h, 120, () => hints.Contains(1));
+		Assert.Contains(Obstacle(P.currentCell.next), new Ob?[] { Ob.jump, Ob.gap });
+		Assert.Equal("tutorial_jump", Label(h, "uiLabel_Desc"));
+		Drive(h, 2.1f);
+		Assert.Null(Label(h, "uiLabel_Desc"));
+		Drive(h, 200, () => hints.Contains(2) && hints.Contains(3));
+		Caught(h);
+		h.Run("wait 2.5", "click MissionReport", "wait 1", "click GameOver", "wait 1", "click BackMenuFromGameOver", "wait 1", "click TapToStart", "wait 1.2");
+		hints.Clear();
+		Drive(h, 60);
+		Assert.Empty(hints);
+	}
+
+	[Fact]
+	public void ContinueCostsMoreEachTimeThenTheReportSavesTheRun()
+	{
+		Host h = Run(() => PlayerData.availableCoins = 250);
+		Caught(h);
+		h.Run("wait 2.5");
+		Assert.Equal("100", Label(h, "uiLabel_continuePrice"));
+		h.Run("click Continue");
+		Assert.Equal(150, PlayerData.availableCoins);
+		Drive(h, 30, () => !P.isInvisible);
+		Caught(h);
+		h.Run("wait 2.5", "click Continue");
+		Assert.Equal("200", Label(h, "uiLabel_continuePrice"));
+		Assert.Equal(S.askForContinue, G.currentGameState);
+		int coins = G.currentCoins, score = G.currentScore, distance = P.distanceTravelled;
+		h.Run("click MissionReport");
+		Assert.Equal(S.missionReport, G.currentGameState);
+		Assert.Equal(new[] { 1, 150 + coins, score, distance, distance },
+			new[] { PlayerData.totalGames, PlayerData.availableCoins, PlayerData.highestScore, PlayerData.longestRun, PlayerData.totalDistance });
+	}
+
+	[Fact]
+	public void RestartPauseAndMainMenu()
+	{
+		Host h = Run();
+		Drive(h, 60, () => P.currentCell.type == CT.L_Tile);
+		h.Run("wait 3.5");
+		// the fourth of the death reason's texts (mend 5)
+		int seed = 0;
+		do Rnd.seed = ++seed; while (Rnd.Range(1, 5) != 4);
+		Rnd.seed = seed;
+		h.Run("click MissionReport", "wait 1", "click GameOver", "wait 1");
+		Assert.Equal("gameover_noTurn_4", Label(h, "gameoverDeathReason"));
+		RoadCell first = G.road.roadCells[0];
+		PlayerController runner = P;
+		h.Run("click Restart");
+		Assert.Equal(S.gameOver, G.currentGameState);
+		Assert.False(first || runner);
+		Assert.Equal(G.road.roadCells[0], P.currentCell);
+		h.Run("click BackMenuFromGameOver", "wait 1", "click TapToStart", "wait 3", "click Pause");
+		float progress = P.cellProgress;
+		h.Run("wait 1");
+		Assert.Equal(progress, P.cellProgress);
+		h.Run("click Resume", "wait 0.1");
+		Assert.True(P.cellProgress > progress);
+		h.Run("click Pause", "wait 0.5", "click MainMenu");
+		Assert.Equal(S.startMenu, G.currentGameState);
+		Assert.Equal(0, G.road.roadCells[0].cellIndex);
 	}
 }

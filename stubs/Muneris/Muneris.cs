@@ -1,7 +1,8 @@
 // Stand-in for the Muneris SDK (ads, takeovers, offers, support pages, messages and alerts). No
-// ad network is behind it: each call is logged, banner and takeover zones have nothing to show,
-// and no vendor credits arrive unless a test queues them (QueueVendorCredits). An alert stays up
-// until the host answers it (AnswerAlert).
+// ad network is behind it: each call is logged (zones asked and actions completed are also kept
+// for a test to read), banner and takeover zones have nothing to show, and no vendor credits
+// arrive unless a test queues them (QueueVendorCredits). An alert stays up until the host answers
+// it (AnswerAlert).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -23,6 +24,10 @@ public static class Muneris
 
 	// The banner zone asked for and not yet closed; null when none.
 	public static string bannerZone;
+
+	// The takeover zones asked for and the actions completed, in order.
+	public static readonly List<string> takeoverZones = new List<string>();
+	public static readonly List<string> completedActions = new List<string>();
 
 	// The alert up now; null when none.
 	public static string alertTitle;
@@ -57,6 +62,7 @@ public static class Muneris
 	public static void LoadTakeover (string zone, ITakeoverDelegate takeoverDelegate)
 	{
 		log("load takeover " + zone);
+		takeoverZones.Add(zone);
 		takeoverDelegate.OnTakeoverFailed(zone, "no takeover to show");
 	}
 
@@ -91,6 +97,7 @@ public static class Muneris
 	public static void CompleteAction (string actionId)
 	{
 		log("complete action " + actionId);
+		completedActions.Add(actionId);
 	}
 
 	public static void DisplayAlert (string title, string message, IAlertDelegate alertDelegate, params string[] buttons)

@@ -1,6 +1,6 @@
 // Stand-in for Prime31's Facebook (the Graph API client) and the sign-in behind it. Nothing leaves
-// the machine: signing in succeeds at once for a local player, and the scores posted here are kept
-// here and are what getScores answers.
+// the machine: signing in succeeds at once for a local player, and the scores posted here (one a
+// user and app) are kept here and are what getScores answers.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -17,12 +17,14 @@ public class Facebook
 			if (_instance == null) _instance = new Facebook();
 			return _instance;
 		}
+		// A test may start over with a new one.
+		set { _instance = value; }
 	}
 
 	// The local player as "me" answers it.
 	public string localUserId = "100000000000001";
 	public string localUserName = "Local Player";
-	// The app's namespace put on each score; left null, scores carry none.
+	// The namespace of the app signed in with, put on the scores it posts; left null, they carry none.
 	public string appNamespace;
 
 	public bool debugRequests;
@@ -32,9 +34,16 @@ public class Facebook
 	public readonly List<Hashtable> posts = new List<Hashtable>();
 
 	bool _sessionValid;
-	// Score and name by user id, the latest posted for each.
-	readonly Dictionary<string, int> _scores = new Dictionary<string, int>();
-	readonly Dictionary<string, string> _names = new Dictionary<string, string>();
+
+	// A user's latest score in an app (by the app's namespace).
+	class Score
+	{
+		public string userId;
+		public string name;
+		public int score;
+		public string appNamespace;
+	}
+	readonly List<Score> _scores = new List<Score>();
 
 	public bool isSessionValid ()
 	{
@@ -95,18 +104,29 @@ public class Facebook
 			completionHandler(false);
 			return;
 		}
-		_scores[userId] = score;
-		if (!_names.ContainsKey(userId)) _names[userId] = (userId == localUserId) ? localUserName : userId;
+		keepScore(userId, (userId == localUserId) ? localUserName : userId, score, appNamespace);
 		completionHandler(true);
 	}
 
 	/// <summary>
-	/// Another player's score, as if posted from their device.
+	/// Another player's score, as if posted from their device: in this app, or in the app of the
+	/// namespace given.
 	/// </summary>
-	public void addScore (string userId, string name, int score)
+	public void addScore (string userId, string name, int score, string scoreNamespace = null)
 	{
-		_scores[userId] = score;
-		_names[userId] = name;
+		keepScore(userId, name, score, scoreNamespace ?? appNamespace);
+	}
+
+	void keepScore (string userId, string name, int score, string scoreNamespace)
+	{
+		Score kept = _scores.Find(s => s.userId == userId && s.appNamespace == scoreNamespace);
+		if (kept == null)
+		{
+			kept = new Score { userId = userId, appNamespace = scoreNamespace };
+			_scores.Add(kept);
+		}
+		kept.name = name;
+		kept.score = score;
 	}
 
 	/// <summary>
@@ -116,17 +136,17 @@ public class Facebook
 	{
 		logRequest("get scores for " + userId);
 		ArrayList data = new ArrayList();
-		foreach (KeyValuePair<string, int> entry in _scores)
+		foreach (Score entry in _scores)
 		{
 			Hashtable user = new Hashtable();
-			user["id"] = entry.Key;
-			user["name"] = _names[entry.Key];
+			user["id"] = entry.userId;
+			user["name"] = entry.name;
 
 			Hashtable application = new Hashtable();
-			if (appNamespace != null) application["namespace"] = appNamespace;
+			if (entry.appNamespace != null) application["namespace"] = entry.appNamespace;
 
 			Hashtable item = new Hashtable();
-			item["score"] = entry.Value;
+			item["score"] = entry.score;
 			item["user"] = user;
 			item["application"] = application;
 			data.Add(item);

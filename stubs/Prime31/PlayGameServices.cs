@@ -46,6 +46,12 @@ public static class PlayGameServices
 		GPGManager.authenticationSucceeded(localPlayerId);
 	}
 
+	public static void signOut ()
+	{
+		_signedIn = false;
+		log("signed out");
+	}
+
 	public static void submitScore (string leaderboardId, long score)
 	{
 		if (!_signedIn)

@@ -116,6 +116,8 @@ namespace UnityEngine
 			quitRequested = false;
 			Time.time = 0f;
 			Time.frameCount = 0;
+			Input.acceleration = Vector3.zero;
+			Input.SetTouches();
 			Application.loadedLevelName = string.Empty;
 		}
 
