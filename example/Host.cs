@@ -115,7 +115,7 @@ public class Host
 		GameObject go = Find(name);
 		if (go == null)
 		{
-			if (!GUI.buttons.Contains(name)) return "nothing to click: " + name;
+			if (!GUI.buttons.Contains(name)) return ClickDialog(name) ? string.Empty : "nothing to click: " + name;
 			GUI.Click(name);
 			Wait(2 * FrameTime);
 			return string.Empty;
@@ -125,6 +125,20 @@ public class Host
 		go.SendMessage("OnClick");
 		Wait(FrameTime);
 		return string.Empty;
+	}
+
+	/// <summary>A tap on a button of the native dialog that is up: an alert, or the review prompt (Rate, Later, Never).</summary>
+	private bool ClickDialog(string name)
+	{
+		int option = Muneris.alertButtons == null ? -1 : Array.IndexOf(Muneris.alertButtons, name);
+		if (option >= 0) Muneris.AnswerAlert(option);
+		else if (EtceteraAndroid.reviewTitle == null) return false;
+		else if (name == "Rate") EtceteraAndroidManager.askForReviewWillOpenMarket();
+		else if (name == "Later") EtceteraAndroidManager.askForReviewRemindMeLater();
+		else if (name == "Never") EtceteraAndroidManager.askForReviewDontAskAgain();
+		else return false;
+		Wait(FrameTime);
+		return true;
 	}
 
 	/// <summary>A finger drag from the middle of the screen, fed to Input over a few frames.</summary>
