@@ -1507,6 +1507,7 @@ public class GameController : MonoBehaviour
 				}
 				else
 				{
+					FacebookManager.sessionOpenedEvent -= loginSucceededEvent;
 					FacebookManager.sessionOpenedEvent += loginSucceededEvent;
 					SocialNetworkingController.loginWithRequestedPermissions(new string[]{"publish_actions"});
 				}

@@ -62,7 +62,6 @@ public class MenuTests
 	{
 		Host host = Play.Start(() =>
 		{
-			PlayerData.nextCollectStampTime = TimeManager.GetTargetDateTime(86400).ToString();
 			PlayerData.highestScore = 1234;
 			PlayerData.totalGames = 7;
 			PlayerData.totalCoins = 950;
@@ -92,7 +91,6 @@ public class MenuTests
 	{
 		Host host = Play.Start(() =>
 		{
-			PlayerData.nextCollectStampTime = TimeManager.GetTargetDateTime(86400).ToString();
 			PlayerData.firstTimeLoginDate = TimeManager.GetTargetDateTime(-days * 86400 - 1).ToString();
 		});
 		host.Run("key escape");
@@ -185,7 +183,6 @@ public class MenuTests
 	{
 		Host host = Play.Start(() =>
 		{
-			PlayerData.nextCollectStampTime = TimeManager.GetTargetDateTime(86400).ToString();
 			PlayerData.availableCoins = 41000;
 		});
 		host.Run("click Store", "wait 1", "click Store_Magnet", "wait 0.1");
@@ -214,7 +211,6 @@ public class MenuTests
 	{
 		Host host = Play.Start(() =>
 		{
-			PlayerData.nextCollectStampTime = TimeManager.GetTargetDateTime(86400).ToString();
 			PlayerData.availableCoins = 900;
 		});
 		foreach (string c in path.Split('|')) host.Run(c, "wait 1");
@@ -239,7 +235,6 @@ public class MenuTests
 	{
 		Host host = Play.Start(() =>
 		{
-			PlayerData.nextCollectStampTime = TimeManager.GetTargetDateTime(86400).ToString();
 			PlayerData.availableCoins = 40000;
 		});
 		host.Run("click Store", "wait 1", "click " + tile, "click " + tile, "wait 0.1");
@@ -254,7 +249,6 @@ public class MenuTests
 	{
 		Host host = Play.Start(() =>
 		{
-			PlayerData.nextCollectStampTime = TimeManager.GetTargetDateTime(86400).ToString();
 			PlayerData.availableCoins = 5000;
 			PlayerData.utilsShield = 5;
 			PlayerData.setCharacterUnlocked(PlayerController.playerCharacters.panda, true);

@@ -13,7 +13,7 @@ public class MissionTests
 	/// <summary>A start on the title after the given saved progress (the day's bonus already collected).</summary>
 	static Host Start(Action saved)
 	{
-		Host host = Play.Start(() => { PlayerData.nextCollectStampTime = TimeManager.GetTargetDateTime(86400).ToString(); saved(); });
+		Host host = Play.Start(saved);
 		UnityEngine.Random.seed = 1;
 		return host;
 	}

@@ -40,11 +40,6 @@ public class OnlineTests : IDisposable
 
 	static S State { get { return Play.Game.currentGameState; } }
 
-	static Host Start(Action saved)
-	{
-		return Play.Start(() => { PlayerData.nextCollectStampTime = TimeManager.GetTargetDateTime(86400).ToString(); saved(); });
-	}
-
 	// From the title through a run, left alone until it ends, to the mission report.
 	static void PlayRun(Host host)
 	{
@@ -72,7 +67,7 @@ public class OnlineTests : IDisposable
 	[Fact]
 	public void FacebookLoginPostsPendingBestAndListShowsThisAppsScoresHighestFirst()
 	{
-		Host host = Start(() => { PlayerData.highestScore = 300; PlayerData.pendToPostHighestScore = 300; });
+		Host host = Play.Start(() => { PlayerData.highestScore = 300; PlayerData.pendToPostHighestScore = 300; });
 		Facebook.instance.addScore("2", "Ann", 500);
 		Facebook.instance.addScore("3", "Bob", 100);
 		Facebook.instance.addScore("4", "Cid", 900, "another-app");
@@ -105,7 +100,7 @@ public class OnlineTests : IDisposable
 	[Fact]
 	public void PendingScoreBelowTheBestIsNotPostedOnLogin()
 	{
-		Host host = Start(() => { PlayerData.highestScore = 300; PlayerData.pendToPostHighestScore = 200; });
+		Host host = Play.Start(() => { PlayerData.highestScore = 300; PlayerData.pendToPostHighestScore = 200; });
 		host.Run("click Options", "wait 1", "click LoginFacebook", "wait 1");
 		Assert.True(SocialNetworkingController.IsLoggedIn());
 		Assert.Empty(FacebookScores());
@@ -129,7 +124,7 @@ public class OnlineTests : IDisposable
 	[Fact]
 	public void PlayGamesSignInSubmitsBestAndUnlocksEarnedMissionsThenButtonsShowBoards()
 	{
-		Host host = Start(() => { PlayerData.highestScore = 700; PlayerData.setMission((MissionsController.MissionList)3, true); });
+		Host host = Play.Start(() => { PlayerData.highestScore = 700; PlayerData.setMission((MissionsController.MissionList)3, true); });
 		host.Run("click GoogleAchievement", "wait 0.1");
 		Assert.False(GoogleGameController.GetInstance().isAuthenticated());
 		host.Run("click GoogleLogin", "wait 0.1");
@@ -283,7 +278,7 @@ public class OnlineTests : IDisposable
 	[Fact]
 	public void ReviewPromptAfterFourthGameAndRemindLaterWaitsEightHours()
 	{
-		Host host = Start(() => PlayerData.totalGames = 2);
+		Host host = Play.Start(() => PlayerData.totalGames = 2);
 		PlayRun(host);
 		Assert.Null(EtceteraAndroid.reviewTitle);
 		host.Run("click GameOver", "wait 1", "click BackMenuFromGameOver", "wait 1");
@@ -302,7 +297,7 @@ public class OnlineTests : IDisposable
 	[InlineData(true, "Thank you for your support!")]
 	public void ReviewNeverOrRatedStopsThePrompt(bool rated, string popup)
 	{
-		Host host = Start(() => PlayerData.totalGames = 4);
+		Host host = Play.Start(() => PlayerData.totalGames = 4);
 		if (rated) EtceteraAndroidManager.askForReviewWillOpenMarket();
 		else EtceteraAndroidManager.askForReviewDontAskAgain();
 		host.Run("wait 0.1");
@@ -334,14 +329,14 @@ public class OnlineTests : IDisposable
 	[InlineData(4.2, null)]
 	public void DayActionCompletesByDaysSinceFirstLogin(double days, string action)
 	{
-		Start(() => PlayerData.firstTimeLoginDate = DateTime.Now.AddSeconds(-days * 88640).ToString());
+		Play.Start(() => PlayerData.firstTimeLoginDate = DateTime.Now.AddSeconds(-days * 88640).ToString());
 		Assert.Equal(action == null ? new string[0] : new[] { action }, Muneris.completedActions);
 	}
 
 	[Fact]
 	public void DistanceActionsCompleteForEachThousandMetresRun()
 	{
-		Host host = Start(() => { PlayerData.utilsAhead2500 = 1; PlayerData.availableCoins = 10000; });
+		Host host = Play.Start(() => { PlayerData.utilsAhead2500 = 1; PlayerData.availableCoins = 10000; });
 		host.Run("click TapToStart", "wait 2", "click Ahead2500");
 		// Continues carry the run on past 1000 m.
 		for (int i = 0; i < 600 && !(State == S.askForContinue && Play.Game.playerController.distanceTravelled >= 1000); i++)

@@ -8,16 +8,17 @@ using Xunit;
 /// <summary>Starts the game as the example does, with its own save folder.</summary>
 public static class Play
 {
-	/// <summary>A start with a save in which the day's bonus is already collected, so it ends on the title.</summary>
+	/// <summary>A start on the title: the day's bonus is already collected in its save.</summary>
 	public static Host Start(string scene = "Init", string save = null)
 	{
-		return Start(() => PlayerData.nextCollectStampTime = TimeManager.GetTargetDateTime(86400).ToString(), scene, save);
+		return Start(() => { }, scene, save);
 	}
 
-	/// <summary>A start after the given saved progress has been set up.</summary>
+	/// <summary>A start on the title after the given saved progress has been set up.</summary>
 	public static Host Start(System.Action saved, string scene = "Init", string save = null)
 	{
 		Host host = new Host(save ?? NewSave());
+		PlayerData.nextCollectStampTime = TimeManager.GetTargetDateTime(86400).ToString();
 		saved();
 		host.Start(scene);
 		return host;

@@ -25,7 +25,7 @@ public class RunTests : IDisposable
 	// from the title into a run on a seeded road, after the given saved progress
 	static Host Run(Action saved = null)
 	{
-		Host h = Play.Start(() => { PlayerData.nextCollectStampTime = TimeManager.GetTargetDateTime(86400).ToString(); saved?.Invoke(); });
+		Host h = Play.Start(saved ?? (() => { }));
 		Rnd.seed = 1;
 		h.Run("click TapToStart", "wait 1.2");
 		return h;

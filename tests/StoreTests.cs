@@ -9,12 +9,6 @@ public class StoreTests
 {
 	static GameController G { get { return Play.Game; } }
 
-	/// <summary>A start on the title after the given saved progress (the day's bonus already collected).</summary>
-	static Host Start(Action saved)
-	{
-		return Play.Start(() => { PlayerData.nextCollectStampTime = TimeManager.GetTargetDateTime(86400).ToString(); saved(); });
-	}
-
 	static string Status(Host host, C character)
 	{
 		return Host.Find("char_" + character).GetComponent<StoreCharacter>().uiLabel_Status.text;
@@ -23,7 +17,7 @@ public class StoreTests
 	[Fact]
 	public void CharacterStoreSelectsBuysOrAsksForCoins()
 	{
-		Host host = Start(() => { PlayerData.availableCoins = 6000; PlayerData.utilsHelmet = 1; });
+		Host host = Play.Start(() => { PlayerData.availableCoins = 6000; PlayerData.utilsHelmet = 1; });
 		host.Run("click CharacterStore", "wait 1");
 		Assert.Equal(S.characterStore, G.currentGameState);
 		foreach (C c in Enum.GetValues(typeof(C))) Assert.NotNull(Host.Find("char_" + c));
@@ -56,7 +50,7 @@ public class StoreTests
 	[InlineData("CharStoreToStart", S.playing)]
 	public void LeavingTheCharacterStoreRunsTheChosenCharacter(string button, S state)
 	{
-		Host host = Start(() => PlayerData.setCharacterUnlocked(C.rabbit, true));
+		Host host = Play.Start(() => PlayerData.setCharacterUnlocked(C.rabbit, true));
 		host.Run("click CharacterStore", "wait 1", "click char_rabbit", "wait 0.1", "click " + button, "wait 1.5");
 		Assert.Equal(state, G.currentGameState);
 		Assert.Equal(C.rabbit, G.playerController.playerCharacter);
@@ -66,7 +60,7 @@ public class StoreTests
 	[Fact]
 	public void IAPListsPacksAndAddsCoinsOnlyWhenPaid()
 	{
-		Host host = Start(() => PlayerData.availableCoins = 100);
+		Host host = Play.Start(() => PlayerData.availableCoins = 100);
 		host.Run("click IAP", "wait 1");
 		Assert.Equal(S.IAP, G.currentGameState);
 		string show = host.Show();
@@ -99,7 +93,7 @@ public class StoreTests
 	public void VendorCreditsAddCoinsWithAnAlert()
 	{
 		Muneris.QueueVendorCredits(250);
-		Host host = Start(() => PlayerData.availableCoins = 100);
+		Host host = Play.Start(() => PlayerData.availableCoins = 100);
 		Assert.Equal(350, PlayerData.availableCoins);
 		Assert.Equal("You received 250 coins!", Muneris.alertMessage);
 		Muneris.AnswerAlert(0);
