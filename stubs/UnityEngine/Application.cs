@@ -41,8 +41,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static bool isEditor { get { return false; } }
-
 		public static void LoadLevel(string name) { Engine.RequestLevel(name); }
 
 		public static void Quit()

@@ -84,7 +84,7 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
-			IEnumerator routine = Engine.Call(this, methodName, value, false) as IEnumerator;
+			IEnumerator routine = Engine.Call(this, methodName, value) as IEnumerator;
 			return routine == null ? null : Engine.StartCoroutine(this, routine, methodName);
 		}
 
@@ -101,9 +101,6 @@ namespace UnityEngine
 
 		public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }
 
-		public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class YieldInstruction { }

@@ -48,7 +48,7 @@ namespace UnityEngine
 				{
 					c.started = true;
 					// A Start that returns IEnumerator runs as a coroutine, as the engine does.
-					if (Call(c, "Start", null, false) is IEnumerator routine) StartCoroutine((MonoBehaviour)c, routine, null);
+					if (Call(c, "Start", null) is IEnumerator routine) StartCoroutine((MonoBehaviour)c, routine, null);
 				}
 			}
 			Broadcast("Update");
@@ -56,7 +56,7 @@ namespace UnityEngine
 			{
 				if (inv.time > Time.time) continue;
 				_invokes.Remove(inv);
-				if (!inv.owner.destroyed && inv.owner.gameObject.activeInHierarchy) Call(inv.owner, inv.method, null, false);
+				if (!inv.owner.destroyed && inv.owner.gameObject.activeInHierarchy) Call(inv.owner, inv.method, null);
 			}
 			StepCoroutines(false);
 			Broadcast("LateUpdate");
@@ -64,7 +64,6 @@ namespace UnityEngine
 			Broadcast("OnGUI");
 			GUI.EndFrame();
 			StepCoroutines(true);
-			Input.EndFrame();
 			foreach (KeyValuePair<Object, float> d in _destroyQueue.ToArray())
 			{
 				if (d.Value > Time.time) continue;
@@ -145,11 +144,11 @@ namespace UnityEngine
 		{
 			if (c.destroyed || c.awoken || c.gameObject.isAsset || !c.gameObject.activeInHierarchy) return;
 			c.awoken = true;
-			Call(c, "Awake", null, false);
+			Call(c, "Awake", null);
 			if (c.isRunning && !c.enabledCalled)
 			{
 				c.enabledCalled = true;
-				Call(c, "OnEnable", null, false);
+				Call(c, "OnEnable", null);
 			}
 		}
 
@@ -176,7 +175,7 @@ namespace UnityEngine
 			bool running = c.isRunning;
 			if (running == c.enabledCalled) return;
 			c.enabledCalled = running;
-			Call(c, running ? "OnEnable" : "OnDisable", null, false);
+			Call(c, running ? "OnEnable" : "OnDisable", null);
 		}
 
 		private static List<GameObject> Subtree(GameObject go)
@@ -190,14 +189,14 @@ namespace UnityEngine
 		private static void Broadcast(string message)
 		{
 			foreach (Component c in _behaviours.ToArray())
-				if (c.started && Find(c.GetType(), message) != null && c.isRunning) Call(c, message, null, false);
+				if (c.started && Find(c.GetType(), message) != null && c.isRunning) Call(c, message, null);
 		}
 
 		/// <summary>
 		/// Calls a message method by name (any visibility, inherited too) with no argument or one,
 		/// logging what it throws. Returns the method's result.
 		/// </summary>
-		internal static object Call(Component target, string method, object arg, bool withArgOptional)
+		internal static object Call(Component target, string method, object arg)
 		{
 			MethodInfo m = Find(target.GetType(), method);
 			if (m == null) return null;
@@ -294,11 +293,6 @@ namespace UnityEngine
 			_invokes.Add(new Invocation { owner = owner, method = method, time = Time.time + time });
 		}
 
-		internal static void CancelInvoke(MonoBehaviour owner, string method)
-		{
-			_invokes.RemoveAll(i => i.owner == owner && i.method == method);
-		}
-
 		internal static void QueueDestroy(Object obj, float delay)
 		{
 			if (!ReferenceEquals(obj, null)) _destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
@@ -314,11 +308,11 @@ namespace UnityEngine
 			else if (obj is Component) parts.Add((Component)obj);
 			else { obj.destroyed = true; return; }
 			foreach (Component c in parts)
-				if (c.enabledCalled && !c.destroyed) { c.enabledCalled = false; Call(c, "OnDisable", null, false); }
+				if (c.enabledCalled && !c.destroyed) { c.enabledCalled = false; Call(c, "OnDisable", null); }
 			foreach (Component c in parts)
 			{
 				if (c.destroyed) continue;
-				if (c.awoken) Call(c, "OnDestroy", null, false);
+				if (c.awoken) Call(c, "OnDestroy", null);
 				if (c is MonoBehaviour mb) { mb.StopAllCoroutines(); _invokes.RemoveAll(i => i.owner == mb); }
 				c.destroyed = true;
 				_behaviours.Remove(c);
@@ -345,7 +339,5 @@ namespace UnityEngine
 		public static float deltaTime { get; internal set; }
 		public static float time { get; internal set; }
 		public static int frameCount { get; internal set; }
-		public static float realtimeSinceStartup { get { return time; } }
-		public static float timeScale = 1f;
 	}
 }

@@ -140,14 +140,7 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			foreach (Component c in components.ToArray())
-				if (!c.destroyed) Engine.Call(c, methodName, value, true);
-		}
-
-		public void BroadcastMessage(string methodName, object value)
-		{
-			SendMessage(methodName, value);
-			foreach (Transform child in transform.children.ToArray())
-				child.gameObject.BroadcastMessage(methodName, value);
+				if (!c.destroyed) Engine.Call(c, methodName, value);
 		}
 
 		public static GameObject Find(string name)

@@ -41,26 +41,14 @@ namespace UnityEngine
 			_touchesNextFrame = null;
 		}
 
-		internal static void EndFrame() { }
-
 		public static bool GetKeyDown(KeyCode key) { return _keysDown.Contains(key); }
 
-		public static bool GetKeyUp(KeyCode key) { return false; }
-
-		public static bool GetKey(KeyCode key) { return _keysDown.Contains(key); }
-
 		public static int touchCount { get { return _touches.Length; } }
-
-		public static Touch[] touches { get { return (Touch[])_touches.Clone(); } }
 
 		public static Touch GetTouch(int index) { return _touches[index]; }
 
 		// The mouse mirrors the first touch, as the engine does on touch devices.
 		public static Vector3 mousePosition { get { return _touches.Length > 0 ? (Vector3)_touches[0].position : Vector3.zero; } }
-
-		public static bool GetMouseButtonDown(int button) { return button == 0 && _touches.Length > 0 && _touches[0].phase == TouchPhase.Began; }
-
-		public static bool GetMouseButtonUp(int button) { return button == 0 && _touches.Length > 0 && _touches[0].phase == TouchPhase.Ended; }
 
 		public static bool GetMouseButton(int button) { return button == 0 && _touches.Length > 0 && _touches[0].phase != TouchPhase.Ended; }
 	}

@@ -73,15 +73,12 @@ namespace UnityEngine
 		}
 
 		public bool isPlaying { get { return current != null; } }
-		public bool IsPlaying(string name) { return current == name; }
 		public bool Play() { return clip != null && Play(clip.name); }
 		public bool Play(string animation) { current = animation; _queued.Clear(); return true; }
 		public void CrossFade(string animation) { Play(animation); }
 		public void CrossFade(string animation, float fadeLength) { Play(animation); }
 		public void CrossFadeQueued(string animation) { if (current == null) Play(animation); else _queued.Enqueue(animation); }
 		public void Stop() { current = null; _queued.Clear(); }
-		public void Stop(string name) { if (current == name) Stop(); }
-		public void AddClip(AnimationClip clip, string newName) { this[newName].length = clip.length; }
 	}
 
 	public partial class Material : Object

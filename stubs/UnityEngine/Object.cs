@@ -73,12 +73,6 @@ namespace UnityEngine
 			return found.ToArray();
 		}
 
-		public static Object FindObjectOfType(Type type)
-		{
-			Object[] all = FindObjectsOfType(type);
-			return all.Length > 0 ? all[0] : null;
-		}
-
 		internal Object CloneShallow() { return (Object)MemberwiseClone(); }
 	}
 

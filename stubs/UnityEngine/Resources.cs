@@ -28,8 +28,5 @@ namespace UnityEngine
 			return new TextAsset { name = Path.GetFileName(path), bytes = bytes, text = System.Text.Encoding.UTF8.GetString(bytes) };
 		}
 
-		public static Object Load(string path, Type type) { return Load(path); }
-
-		public static T Load<T>(string path) where T : Object { return Load(path) as T; }
 	}
 }
