@@ -1,19 +1,11 @@
 // Stand-in for NGUI's UITweener: the base of the tweens. While enabled it moves a 0-1 factor on
-// by frame time (duration seconds from one end to the other) and hands it to OnUpdate. A Once tween
-// switches itself off at its end; Loop starts again; PingPong turns round.
+// by frame time (duration seconds from one end to the other) and hands it to OnUpdate, and switches
+// itself off at its end.
 using System.Collections;
 using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-	public enum Style
-	{
-		Once,
-		Loop,
-		PingPong,
-	}
-
-	public Style style = Style.Once;
 	public float duration = 1f;
 	// Set by UIButtonTween: told callWhenFinished once the tween has run its time.
 	public GameObject eventReceiver;
@@ -28,26 +20,7 @@ public abstract class UITweener : MonoBehaviour
 		float step = (duration > 0f) ? Time.deltaTime / duration : 1f;
 		mFactor += mDirection * step;
 
-		if (style == Style.Loop)
-		{
-			if (mFactor > 1f) mFactor -= Mathf.Floor(mFactor);
-		}
-		else if (style == Style.PingPong)
-		{
-			if (mFactor > 1f)
-			{
-				mFactor = 1f - (mFactor - Mathf.Floor(mFactor));
-				mDirection = -mDirection;
-			}
-			else if (mFactor < 0f)
-			{
-				mFactor = -mFactor;
-				mFactor -= Mathf.Floor(mFactor);
-				mDirection = -mDirection;
-			}
-		}
-
-		if (style == Style.Once && (mFactor > 1f || mFactor < 0f))
+		if (mFactor > 1f || mFactor < 0f)
 		{
 			mFactor = Mathf.Clamp01(mFactor);
 			OnUpdate(mFactor);

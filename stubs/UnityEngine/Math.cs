@@ -180,7 +180,6 @@ namespace UnityEngine
 		public static float Round(float v) { return (float)Math.Round(v, MidpointRounding.ToEven); }
 		public static int RoundToInt(float v) { return (int)Math.Round(v, MidpointRounding.ToEven); }
 		public static int FloorToInt(float v) { return (int)Math.Floor(v); }
-		public static float Floor(float v) { return (float)Math.Floor(v); }
 		public static float Sin(float v) { return (float)Math.Sin(v); }
 		public static float Cos(float v) { return (float)Math.Cos(v); }
 		public static float Repeat(float t, float length) { return t - (float)Math.Floor(t / length) * length; }
