@@ -1,8 +1,7 @@
 using UnityEngine;
-using System.Text.Json;
 
 /// <summary>
-/// Reads the app's settings from Resources/appConfig (JSON) the first time they are asked for.
+/// Reads the app's settings from Resources/appConfig (XML) the first time they are asked for.
 /// </summary>
 public static class AppConfigController
 {
@@ -13,7 +12,7 @@ public static class AppConfigController
 		if (_appConfig == null)
 		{
 			string configText = (Resources.Load("appConfig") as TextAsset).text;
-			_appConfig = JsonSerializer.Deserialize<AppConfig>(configText, new JsonSerializerOptions { IncludeFields = true });
+			_appConfig = ESXMLSerializer.Deserialize2<AppConfig>(configText);
 		}
 		return _appConfig;
 	}

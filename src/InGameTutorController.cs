@@ -119,7 +119,8 @@ public class InGameTutorController : MonoBehaviour
                 this._UILocalizeWithFont_tutorialDescSwipe.key = dataArray[i].descriptionKey;
                 this._UILocalizeWithFont_tutorialDescSwipe.Localize();
                 // disableTutor is invoked by name, so renaming it silently stops the two-second
-                // hide.
+                // hide. An earlier hint's hide is dropped, so this one stays up its full time.
+                CancelInvoke("disableTutor");
                 Invoke("disableTutor", 2.0f);
             }
         }

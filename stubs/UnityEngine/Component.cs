@@ -101,6 +101,8 @@ namespace UnityEngine
 
 		public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }
 
+		public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
+
 	}
 
 	public class YieldInstruction { }

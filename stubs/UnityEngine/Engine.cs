@@ -293,6 +293,11 @@ namespace UnityEngine
 			_invokes.Add(new Invocation { owner = owner, method = method, time = Time.time + time });
 		}
 
+		internal static void CancelInvoke(MonoBehaviour owner, string method)
+		{
+			_invokes.RemoveAll(i => i.owner == owner && i.method == method);
+		}
+
 		internal static void QueueDestroy(Object obj, float delay)
 		{
 			if (!ReferenceEquals(obj, null)) _destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
