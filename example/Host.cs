@@ -58,7 +58,13 @@ public class Host
 	/// <summary>Carries out one typed command; returns what it prints.</summary>
 	public string Command(string line)
 	{
-		string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+		try { return Execute(line.Trim()); }
+		catch (FormatException) { return "not a number: " + line.Trim(); }
+	}
+
+	private string Execute(string line)
+	{
+		string[] words = line.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
 		if (words.Length == 0) return string.Empty;
 		string arg = words.Length > 1 ? words[1].Trim() : string.Empty;
 		switch (words[0])
@@ -209,7 +215,11 @@ public class Host
 	{
 		StringBuilder sb = new StringBuilder();
 		if (GameController.GetInstance() != null)
+		{
 			sb.AppendLine("state: " + GameController.GetCurrentGameState() + ", coins: " + PlayerData.availableCoins);
+			if (GameController.GetCurrentGameState() == GameController.gameState.playing)
+				sb.AppendLine("road: " + Road(GameController.GetInstance().playerController.currentCell));
+		}
 		else
 			sb.AppendLine("scene: " + Application.loadedLevelName);
 		foreach (GameObject go in Engine.LiveObjects())
@@ -221,5 +231,20 @@ public class Host
 		foreach (string text in GUI.labels) sb.AppendLine("gui: " + text);
 		foreach (string text in GUI.buttons) sb.AppendLine("gui button: " + text);
 		return sb.ToString().TrimEnd();
+	}
+
+	/// <summary>The runner's cell and the cells ahead, as drawn: type, turn and obstacle or bomb.</summary>
+	private static string Road(RoadCell cell)
+	{
+		List<string> cells = new List<string>();
+		for (; cell != null; cell = cell.next)
+		{
+			string text = cell.type.ToString();
+			if (cell.type == RoadCell.cellType.T_Tile) text += " left/right";
+			else if (cell.exitDirection != cell.direction) text += cell.exitDirection == RoadCell.turnRight(cell.direction) ? " right" : " left";
+			if (cell.cellCollider != null) text += " " + cell.cellCollider.obstacle;
+			cells.Add(text);
+		}
+		return string.Join(" > ", cells);
 	}
 }

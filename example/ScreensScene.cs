@@ -158,9 +158,11 @@ public static partial class Scenes
 		Fill(gc, ask, "uiLabel_continuePrice", "uiLabel_ownedCoins", "uiss_continueBtn");
 		Button(E.Continue, ask);
 		Button(E.MissionReport, ask);
-		gc.questionContinueController = Add<QuestionContinueController>("Question", ask);
-		gc.questionContinueController.go_ChoiceBtn = LabelPrefab("ChoiceButton");
-		Fill(gc.questionContinueController, null);
+		QuestionContinueController question = gc.questionContinueController = Add<QuestionContinueController>("Question", ask);
+		question.go_ChoiceBtn = LabelPrefab("ChoiceButton");
+		// the question, its countdown and its choices are on the page it hides
+		question.go_QuestionPage = Make("go_QuestionPage", question.gameObject);
+		Fill(question, question.go_QuestionPage);
 
 		// mission report
 		GameObject report = gc.ui_MISSIONREPORT = Make("ui_MISSIONREPORT", ui);

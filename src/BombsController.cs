@@ -25,7 +25,7 @@ public class BombsController : MonoBehaviour
 
 	private void placeBomb(RoadCell cell)
 	{
-		if(cell.type != RoadCell.cellType.I_Tile || cell.cellCollider != null
+		if(cell.type != RoadCell.cellType.I_Tile || cell.isTunnelInterior || cell.cellCollider != null
 			|| cell.cellIndex < _firstCell || Random.value > _bombChance)
 			return;
 

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// A mission button: the mission's text and a tick when it is achieved. NONE reads as all missions
-/// done, with the tick on.
+/// done, ticked once every mission is.
 /// </summary>
 public class Mission : MonoBehaviour
 {
@@ -45,6 +45,6 @@ public class Mission : MonoBehaviour
 		localize.Localize();
 
 		// The tick's enabled flag, not its object, so showing the screen recursively keeps it.
-		uis_Achieved.enabled = _missionType == MissionsController.MissionList.NONE || PlayerData.getMission(_missionType);
+		uis_Achieved.enabled = _missionType == MissionsController.MissionList.NONE ? PlayerData.getNextMission() == MissionsController.MissionList.NONE : PlayerData.getMission(_missionType);
 	}
 }

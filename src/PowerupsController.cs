@@ -87,7 +87,7 @@ public class PowerupsController : MonoBehaviour
 	private void placePickup(RoadCell cell)
 	{
 		_cellsSincePickup++;
-		if(cell.type != RoadCell.cellType.I_Tile || cell.cellCollider != null || _cellsSincePickup < cellsBetweenPickups)
+		if(cell.type != RoadCell.cellType.I_Tile || cell.isTunnelInterior || cell.cellCollider != null || _cellsSincePickup < cellsBetweenPickups)
 			return;
 
 		List<PowerupType> types = new List<PowerupType>();

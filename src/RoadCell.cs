@@ -22,7 +22,7 @@ public class RoadCell : MonoBehaviour
 		I_Tile = 0,		//straight
 		L_Tile,			//turn, right or left
 		T_Tile,			//both turns, no way ahead
-		I_Tile_Tunnel	//straight, in a tunnel (entrance, interior or exit)
+		I_Tile_Tunnel	//straight, a tunnel's entrance or exit (its interior: I_Tile with isTunnelInterior)
 	}
 
 	public cellType type;

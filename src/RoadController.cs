@@ -86,14 +86,18 @@ public class RoadController : MonoBehaviour
 		int index = last.cellIndex + 1;
 		Vector3 position = last.position + RoadCell.toVector(last.exitDirection) * cellSize;
 		RoadCell.cellType type = RoadCell.cellType.I_Tile;
+		// inside the tunnel while the theme change asks for it: straight tiles, the runner's input ignored
+		bool interior = themeChangeState == themeChangeStates.createTunnelInterior;
 		float r = Random.value;
 
-		if(themeChangeState != themeChangeStates.inactive || last.isTunnelInterior)
+		// the entrance, and afterwards one exit cell
+		if(themeChangeState == themeChangeStates.createTunnelEntrance || (last.isTunnelInterior && !interior))
 			type = RoadCell.cellType.I_Tile_Tunnel;
-		else if(index >= _safeCells && last.type == RoadCell.cellType.I_Tile && r < _turnChance + _tChance)
+		else if(!interior && index >= _safeCells && last.type == RoadCell.cellType.I_Tile && r < _turnChance + _tChance)
 			type = r < _turnChance ? RoadCell.cellType.L_Tile : RoadCell.cellType.T_Tile;
 
 		RoadCell cell = makeCell(type, last.exitDirection, position, index);
+		cell.isTunnelInterior = interior;
 
 		switch(type)
 		{
@@ -113,15 +117,10 @@ public class RoadController : MonoBehaviour
 				cell.cellMessage = roadThemes[(roadThemesIndex + 1) % roadThemes.Count].themeName;
 				themeChangeState = themeChangeStates.createTunnelInterior;
 			}
-			else
-			{
-				// inside while the theme change asks for it; afterwards one exit cell
-				cell.isTunnelInterior = themeChangeState == themeChangeStates.createTunnelInterior;
-			}
 			break;
 
 		default:
-			if(index >= _safeCells && last.cellCollider == null && Random.value < _obstacleChance)
+			if(!interior && index >= _safeCells && last.cellCollider == null && Random.value < _obstacleChance)
 				addObstacle(cell, (CellCollider.obstacleType)Random.Range(0, (int)CellCollider.obstacleType.bomb));
 			break;
 		}
@@ -163,7 +162,7 @@ public class RoadController : MonoBehaviour
 		for(int i = start; i < roadCells.Count; i++)
 		{
 			// a tunnel begun on the dropped branch starts again on the new one
-			if(roadCells[i].type == RoadCell.cellType.I_Tile_Tunnel)
+			if(roadCells[i].type == RoadCell.cellType.I_Tile_Tunnel || roadCells[i].isTunnelInterior)
 				themeChangeState = themeChangeStates.createTunnelEntrance;
 			_openTCells.Remove(roadCells[i]);
 			Destroy(roadCells[i].gameObject);
@@ -181,7 +180,7 @@ public class RoadController : MonoBehaviour
 	{
 		foreach(RoadCell cell in roadCells)
 		{
-			if(cell.type != RoadCell.cellType.I_Tile_Tunnel)
+			if(cell.type != RoadCell.cellType.I_Tile_Tunnel && !cell.isTunnelInterior)
 				return false;
 		}
 		return true;

@@ -137,10 +137,14 @@ public class MissionTests
 	public void MissionsScreenListsEveryMissionWithItsState()
 	{
 		Host host = Start(() => { PlayerData.setMission(M.Score10000, true); PlayerData.availableCoins = 10000; });
-		Assert.Equal(new List<M> { M.Score10000, M.NONE }, Ticked(host));
+		Assert.Equal(new List<M> { M.Score10000 }, Ticked(host));
 
 		host.Run("click TapToStart", "wait 1.2", "click Pause", "wait 0.5", "click MainMenu", "wait 1");
-		Assert.Equal(new List<M> { M.Score10000, M.OwnCoins10000, M.NONE }, Ticked(host));
+		Assert.Equal(new List<M> { M.Score10000, M.OwnCoins10000 }, Ticked(host));
+
+		// "All missions completed!" is ticked once every mission is
+		for (M m = 0; m < M.NONE; m++) PlayerData.setMission(m, true);
+		Assert.Equal((int)M.NONE + 1, Ticked(host).Count);
 	}
 
 	[Fact]
@@ -186,7 +190,9 @@ public class MissionTests
 		Host host = StartQuestionMode();
 		RunToDeath(host);
 		string wrong = Question().answerID == "A" ? "B" : "A";
-		host.Run("click choice_" + wrong, "wait 1");
+		host.Run("click choice_" + wrong);
+		Assert.Equal("nothing to click: choice_" + wrong, host.Command("click choice_" + wrong));
+		host.Run("wait 1");
 		Assert.Equal(S.missionReport, G.currentGameState);
 		Assert.Equal(1, PlayerData.totalGames);
 

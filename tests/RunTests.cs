@@ -4,6 +4,7 @@ using UnityEngine;
 using Xunit;
 using A = PlayerController.playerAction;
 using CT = RoadCell.cellType;
+using CM = CameraController.cameraMode;
 using CV = CoinController.CoinValue;
 using Ob = CellCollider.obstacleType;
 using PT = PowerupsController.PowerupType;
@@ -63,6 +64,14 @@ public class RunTests : IDisposable
 		return null;
 	}
 
+	// the road line of show: the runner's cell, then the cells ahead
+	static string[] Road(Host h)
+	{
+		foreach (string line in h.Show().Split('\n'))
+			if (line.StartsWith("road: ")) return line.Substring(6).Trim().Split(" > ");
+		return null;
+	}
+
 	// running early on a clear straight cell (and a clear one after it, if asked)
 	static bool Straight(RoadCell cell, bool next)
 	{
@@ -106,6 +115,7 @@ public class RunTests : IDisposable
 		Host h = Run();
 		Drive(h, 60, () => P.currentCell.type == CT.L_Tile);
 		RoadCell turn = P.currentCell;
+		Assert.Equal(turn.exitDirection == RoadCell.turnRight(turn.direction) ? "L_Tile right" : "L_Tile left", Road(h)[0]);
 		Drive(h, 2, () => P.currentCell != turn); // swiped there
 		Assert.Equal(turn.exitDirection, P.currentDirection);
 		ToPlain(h);
@@ -172,6 +182,7 @@ public class RunTests : IDisposable
 		Host h = Run();
 		Drive(h, 120, () => Straight(P.currentCell, false) && Obstacle(P.currentCell.next) == type);
 		RoadCell obstacle = P.currentCell.next;
+		Assert.Equal("I_Tile " + type, Road(h)[1]);
 		G.healthBoots = -1f; // boots spent: nothing takes a hit
 		if (type == Ob.leanRight) h.Run("tilt " + amount);
 		else
@@ -297,16 +308,21 @@ public class RunTests : IDisposable
 		Host h = Run();
 		Drive(h, 120, () => G.road.themeChangeState != RoadController.themeChangeStates.inactive);
 		Assert.True(G.road.totalCellsSinceLastThemeChange >= G.globalSettings.numCellsToSwitchTheme);
+		// the tunnel camera from the entrance until the exit cell
+		List<CM> inside = new List<CM>();
+		Func<bool> tunnel = () => { if (P.currentCell.isTunnelInterior) inside.Add(G.gameCamera.camMode); return false; };
 		Drive(h, 60, () => P.currentCell.isTunnelInterior);
 		h.Run("swipe up");
 		Assert.Equal(A.running, P.currentAction);
-		Drive(h, 30, () => G.road.roadThemesIndex == 1);
+		Drive(h, 30, () => tunnel() || G.road.roadThemesIndex == 1);
 		Assert.True(G.isShowingMap);
 		h.Run("wait 1");
 		Assert.Equal("theme_forest", Label(h, "uiLabel_ThemeName"));
 		Assert.Equal("600M", Label(h, "uiLabel_DistanceToNext"));
-		Drive(h, 8);
+		Drive(h, 8, tunnel);
 		Assert.False(G.isShowingMap);
+		Assert.Equal(new[] { CM.tunnel }, new HashSet<CM>(inside));
+		Assert.Equal(CM.game, G.gameCamera.camMode);
 		Assert.Equal(G.musicGame[1], G.audio.clip);
 		Assert.True(Mathf.Abs(Camera.main.backgroundColor.g - 0.6f) < 0.01f);
 	}
@@ -318,13 +334,17 @@ public class RunTests : IDisposable
 		RoadTutorialController.SaveTutorialsDone(); // hints of earlier tests' runs go to a throwaway save
 		Host h = Run();
 		List<int> hints = new List<int>();
-		RoadTutorialController.OnRoadTutorialTriggered += (i, d) => hints.Add(i);
-		Drive(h, 120, () => hints.Contains(1));
-		Assert.Contains(Obstacle(P.currentCell.next), new Ob?[] { Ob.jump, Ob.gap });
-		Assert.Equal("tutorial_jump", Label(h, "uiLabel_Desc"));
-		Drive(h, 2.1f);
+		List<float> times = new List<float>();
+		RoadTutorialController.OnRoadTutorialTriggered += (i, d) => { hints.Add(i); times.Add(Time.time); };
+		Drive(h, 120, () => hints.Contains(2));
+		Assert.Equal(Ob.duck, Obstacle(P.currentCell.next));
+		// up its full two seconds, though another hint came less than two seconds before it
+		Assert.True(times[times.Count - 1] - times[times.Count - 2] < 2f);
+		Drive(h, 1.9f);
+		Assert.Equal("tutorial_slide", Label(h, "uiLabel_Desc"));
+		Drive(h, 0.2f);
 		Assert.Null(Label(h, "uiLabel_Desc"));
-		Drive(h, 200, () => hints.Contains(2) && hints.Contains(3));
+		Drive(h, 200, () => hints.Contains(1) && hints.Contains(3));
 		Caught(h);
 		h.Run("wait 2.5", "click MissionReport", "wait 1", "click GameOver", "wait 1", "click BackMenuFromGameOver", "wait 1", "click TapToStart", "wait 1.2");
 		hints.Clear();

@@ -13,4 +13,13 @@ public class StartTests
 		Assert.Contains("TopScore: 0", host.Show());
 		Assert.Equal(0, Engine.errorCount);
 	}
+
+	[Fact]
+	public void ATypedValueThatIsNotANumberAnswersALine()
+	{
+		Host host = Play.Start();
+		host.Run("click Mission", "wait 1");
+		foreach (string command in new[] { "wait abc", "tilt", "slide MissionsScrollBar abc" })
+			Assert.Equal("not a number: " + command, host.Command(command));
+	}
 }
