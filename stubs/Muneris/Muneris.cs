@@ -30,7 +30,6 @@ public static class Muneris
 	public static readonly List<string> completedActions = new List<string>();
 
 	// The alert up now; null when none.
-	public static string alertTitle;
 	public static string alertMessage;
 	public static string[] alertButtons;
 	static IAlertDelegate _alertDelegate;
@@ -103,7 +102,6 @@ public static class Muneris
 	public static void DisplayAlert (string title, string message, IAlertDelegate alertDelegate, params string[] buttons)
 	{
 		log("alert \"" + title + "\": " + message + " [" + string.Join(" | ", buttons) + "]");
-		alertTitle = title;
 		alertMessage = message;
 		alertButtons = buttons;
 		_alertDelegate = alertDelegate;
@@ -118,7 +116,6 @@ public static class Muneris
 
 		string option = alertButtons[buttonIndex];
 		IAlertDelegate alertDelegate = _alertDelegate;
-		alertTitle = null;
 		alertMessage = null;
 		alertButtons = null;
 		_alertDelegate = null;

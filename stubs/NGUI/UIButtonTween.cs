@@ -8,8 +8,6 @@ public class UIButtonTween : MonoBehaviour
 	public GameObject tweenTarget;
 	public GameObject eventReceiver;
 	public string callWhenFinished;
-	// Starts each tween from its beginning rather than from where it stands.
-	public bool resetOnPlay = false;
 
 	public void Play (bool forward)
 	{
@@ -21,7 +19,6 @@ public class UIButtonTween : MonoBehaviour
 		foreach (UITweener tw in tweens)
 		{
 			tw.Play(forward);
-			if (resetOnPlay) tw.Reset();
 			tw.eventReceiver = eventReceiver;
 			tw.callWhenFinished = callWhenFinished;
 			if (tw.duration > longest.duration) longest = tw;

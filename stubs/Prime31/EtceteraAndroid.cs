@@ -5,14 +5,12 @@ using UnityEngine;
 public static class EtceteraAndroid
 {
 	// The last alert shown.
-	public static string alertTitle;
 	public static string alertMessage;
 	// The title of the review prompt up now; null when none.
 	public static string reviewTitle;
 
 	public static void showAlert (string title, string message, string positiveButton)
 	{
-		alertTitle = title;
 		alertMessage = message;
 		Debug.Log("EtceteraAndroid: alert \"" + title + "\": " + message + " [" + positiveButton + "]");
 	}

@@ -44,7 +44,6 @@ namespace UnityEngine
 		public Animation animation { get { return _gameObject.animation; } }
 		public Renderer renderer { get { return _gameObject.renderer; } }
 		public Camera camera { get { return _gameObject.camera; } }
-		public ParticleSystem particleSystem { get { return _gameObject.particleSystem; } }
 
 		/// <summary>True while the component takes part in the frame loop.</summary>
 		internal virtual bool isRunning { get { return !destroyed && _gameObject.activeInHierarchy; } }

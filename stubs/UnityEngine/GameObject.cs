@@ -143,18 +143,10 @@ namespace UnityEngine
 				if (!c.destroyed) Engine.Call(c, methodName, value);
 		}
 
-		public static GameObject Find(string name)
-		{
-			foreach (GameObject go in Engine.LiveObjects())
-				if (go.activeInHierarchy && (go.name == name || go.transform.Path() == name.TrimStart('/'))) return go;
-			return null;
-		}
-
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 	}
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }

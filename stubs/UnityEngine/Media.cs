@@ -13,9 +13,7 @@ namespace UnityEngine
 	public partial class AudioSource : Behaviour
 	{
 		public float volume = 1f;
-		public float pitch = 1f;
 		public bool loop;
-		public bool mute;
 		public AudioClip clip;
 		public bool isPlaying { get; private set; }
 		/// <summary>The clip last started, by Play or PlayOneShot.</summary>
@@ -41,7 +39,6 @@ namespace UnityEngine
 		public string name;
 		public float speed = 1f;
 		public float time;
-		public float weight;
 		public bool enabled;
 		public float length = 1f;
 		public WrapMode wrapMode;
@@ -121,7 +118,6 @@ namespace UnityEngine
 	public partial class ParticleSystem : Component
 	{
 		public float emissionRate;
-		public bool loop = true;
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
@@ -131,12 +127,10 @@ namespace UnityEngine
 	public partial class Collider : Component
 	{
 		public bool enabled = true;
-		public bool isTrigger;
 	}
 
 	public partial class BoxCollider : Collider
 	{
-		public Vector3 center;
 		public Vector3 size = Vector3.one;
 	}
 

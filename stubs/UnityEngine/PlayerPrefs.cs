@@ -37,10 +37,6 @@ namespace UnityEngine
 
 		public static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Values)); }
 
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-
-		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-
 		public static void DeleteAll() { Values.Clear(); Save(); }
 
 		public static void SetInt(string key, int value) { Set(key, value); }

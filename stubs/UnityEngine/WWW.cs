@@ -23,12 +23,10 @@ namespace UnityEngine
 		public string error { get; private set; }
 		public byte[] bytes { get; private set; }
 
-		public WWW(string url) : this(url, (WWWForm)null) { }
-
-		public WWW(string url, WWWForm form)
+		public WWW(string url)
 		{
 			this.url = url;
-			_task = Task.Run(() => Fetch(url, form));
+			_task = Task.Run(() => Fetch(url));
 		}
 
 		public bool isDone { get { return _task.IsCompleted; } }
@@ -45,16 +43,14 @@ namespace UnityEngine
 			}
 		}
 
-		private async Task Fetch(string address, WWWForm form)
+		private async Task Fetch(string address)
 		{
 			try
 			{
 				Uri uri = new Uri(address);
 				if (uri.IsFile) { bytes = File.ReadAllBytes(uri.LocalPath); return; }
 				if (!IsLocal(uri)) { error = "Could not resolve host: " + uri.Host; return; }
-				HttpResponseMessage response = form == null
-					? await _client.GetAsync(uri)
-					: await _client.PostAsync(uri, new FormUrlEncodedContent(form.fields));
+				HttpResponseMessage response = await _client.GetAsync(uri);
 				bytes = await response.Content.ReadAsByteArrayAsync();
 				if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
 			}
