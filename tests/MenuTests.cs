@@ -311,9 +311,9 @@ public class MenuTests
 		Host host = Play.Start();
 		host.Run("click Mission", "wait 1", "slide MissionsScrollBar 0.5");
 		Transform cam = Play.Game.uiDraggableCam_Missions.transform;
-		Assert.Equal(50f, cam.localPosition.y, 3);
+		Assert.Equal(-50f, cam.localPosition.y, 3);
 		host.Run("slide MissionsScrollBar 0.2");
-		Assert.Equal(20f, cam.localPosition.y, 3);
+		Assert.Equal(-20f, cam.localPosition.y, 3);
 	}
 
 	[Fact]

@@ -8,10 +8,10 @@ public class UIDraggableCamera : MonoBehaviour
 	public float momentumAmount = 35f;
 
 	/// <summary>
-	/// Moves the camera by the drag delta.
+	/// Moves the camera against the drag delta.
 	/// </summary>
 	public void Drag (Vector2 delta)
 	{
-		transform.localPosition += new Vector3(delta.x, delta.y, 0f);
+		transform.localPosition -= new Vector3(delta.x, delta.y, 0f);
 	}
 }
