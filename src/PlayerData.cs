@@ -32,7 +32,8 @@ public static class PlayerData
 	public static int utilsShield { get { return PlayerPrefs.GetInt("utilsShield"); } set { PlayerPrefs.SetInt("utilsShield", value); } }
 	public static int utilsBoots { get { return PlayerPrefs.GetInt("utilsBoots"); } set { PlayerPrefs.SetInt("utilsBoots", value); } }
 
-	///gear is worn once bought until the player takes it off
+	///on until set; the character store sets a level-0 item's flag off when it shows its row, so
+	///gear bought after that starts off until the player turns it on
 	public static bool isUtilsHelmetEquipied { get { return getBool("isUtilsHelmetEquipied", true); } set { setBool("isUtilsHelmetEquipied", value); } }
 	public static bool isUtilsShieldEquipied { get { return getBool("isUtilsShieldEquipied", true); } set { setBool("isUtilsShieldEquipied", value); } }
 	public static bool isUtilsBootsEquipied { get { return getBool("isUtilsBootsEquipied", true); } set { setBool("isUtilsBootsEquipied", value); } }
