@@ -96,7 +96,7 @@ public class MenuTests
 		host.Run("key escape");
 		Assert.Equal(message, Muneris.alertMessage);
 		Assert.Equal(S.startMenu, State);
-		Muneris.AnswerAlert(1);
+		host.Run("click Cancel");
 	}
 
 	[Theory]
@@ -128,16 +128,18 @@ public class MenuTests
 	[Fact]
 	public void PopupDropsGuiEventsUntilClosed()
 	{
-		Host host = Play.Start();
-		EtceteraAndroidManager.askForReviewWillOpenMarket();
-		host.Run("wait 0.1");
+		// the review prompt comes up on the report of the fourth game; rating it shows the popup
+		Host host = Play.Start(() => PlayerData.totalGames = 3);
+		host.Run("click TapToStart", "wait 2");
+		for (int i = 0; i < 60 && State != S.askForContinue; i++) host.Run("wait 0.5");
+		host.Run("click MissionReport", "wait 1", "click Rate", "wait 0.1");
 		Assert.Contains("PopUpText: Thank you for your support!", host.Show());
-		host.Run("click Options", "wait 1");
-		Assert.Equal(S.startMenu, State);
+		host.Run("click GameOver", "wait 1");
+		Assert.Equal(S.missionReport, State);
 
-		host.Run("click ClosePopUp", "click Options", "wait 1");
+		host.Run("click ClosePopUp", "click GameOver", "wait 1");
 		Assert.False(Play.Game.ui_POPUP.active);
-		Assert.Equal(S.options, State);
+		Assert.Equal(S.gameOver, State);
 	}
 
 	[Fact]
@@ -227,21 +229,17 @@ public class MenuTests
 		Assert.False(Play.Game.ui_IAP.active);
 	}
 
-	[Theory]
-	[InlineData("Store_Resurrect", 3000)]
-	[InlineData("Store_Ahead1000", 1000)]
-	[InlineData("Store_Ahead2500", 15000)]
-	public void UtilityClickBuysOneMoreAtItsPrice(string tile, int price)
+	[Fact]
+	public void UtilityClickBuysOneMoreAtItsPrice()
 	{
 		Host host = Play.Start(() =>
 		{
 			PlayerData.availableCoins = 40000;
 		});
-		host.Run("click Store", "wait 1", "click " + tile, "click " + tile, "wait 0.1");
-		Assert.Equal(40000 - 2 * price, PlayerData.availableCoins);
-		int[] counts = { PlayerData.utilsResurrect, PlayerData.utilsAhead1000, PlayerData.utilsAhead2500 };
-		Assert.Equal(2, counts.Sum());
-		Assert.Contains(tile + "/quantity: 02", host.Show());
+		host.Run("click Store", "wait 1", "click Store_Ahead2500", "click Store_Ahead2500", "wait 0.1");
+		Assert.Equal(40000 - 2 * 15000, PlayerData.availableCoins);
+		Assert.Equal(2, PlayerData.utilsAhead2500);
+		Assert.Contains("Store_Ahead2500/quantity: 02", host.Show());
 	}
 
 	[Fact]

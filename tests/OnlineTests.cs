@@ -285,7 +285,7 @@ public class OnlineTests : IDisposable
 		PlayRun(host);
 		Assert.Equal("Enjoying the game?", EtceteraAndroid.reviewTitle);
 
-		EtceteraAndroidManager.askForReviewRemindMeLater();
+		host.Run("click Later");
 		Assert.False(PlayerData.isReviewed);
 		Assert.InRange(TimeManager.GetRemainingTime(DateTime.Parse(PlayerData.nextReviewTime)), 28790, 28800);
 		GameController.askForRanking();
@@ -297,10 +297,9 @@ public class OnlineTests : IDisposable
 	[InlineData(true, "Thank you for your support!")]
 	public void ReviewNeverOrRatedStopsThePrompt(bool rated, string popup)
 	{
-		Host host = Play.Start(() => PlayerData.totalGames = 4);
-		if (rated) EtceteraAndroidManager.askForReviewWillOpenMarket();
-		else EtceteraAndroidManager.askForReviewDontAskAgain();
-		host.Run("wait 0.1");
+		Host host = Play.Start(() => PlayerData.totalGames = 3);
+		PlayRun(host);
+		host.Run(rated ? "click Rate" : "click Never", "wait 0.1");
 		Assert.True(PlayerData.isReviewed);
 		Assert.Equal(popup != null, Play.Game.ui_POPUP.active);
 		if (popup != null) Assert.Equal(popup, Label("PopUpText").text);
@@ -314,12 +313,10 @@ public class OnlineTests : IDisposable
 		Host host = Play.Start();
 		host.Run("key escape");
 		Assert.Equal(new[] { "Quit", "Cancel" }, Muneris.alertButtons);
-		Muneris.AnswerAlert(1);
-		host.Run("wait 0.1");
+		host.Run("click Cancel", "wait 0.1");
 		Assert.False(Engine.quitRequested);
 
-		host.Run("key escape");
-		Muneris.AnswerAlert(0);
+		host.Run("key escape", "click Quit");
 		Assert.True(Engine.quitRequested);
 	}
 
@@ -329,7 +326,7 @@ public class OnlineTests : IDisposable
 	[InlineData(4.2, null)]
 	public void DayActionCompletesByDaysSinceFirstLogin(double days, string action)
 	{
-		Play.Start(() => PlayerData.firstTimeLoginDate = DateTime.Now.AddSeconds(-days * 88640).ToString());
+		Play.Start(() => PlayerData.firstTimeLoginDate = DateTime.Now.AddSeconds(-days * 86400).ToString());
 		Assert.Equal(action == null ? new string[0] : new[] { action }, Muneris.completedActions);
 	}
 

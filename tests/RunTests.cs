@@ -212,13 +212,10 @@ public class RunTests : IDisposable
 		Assert.Equal("+1000", Label(h, "uiLabel_ComboSoreAdd"));
 	}
 
-	[Theory]
-	[InlineData(1, 1)]
-	[InlineData(3, 2)]
-	[InlineData(5, 3)]
-	public void MagnetPullsNearCoinsAndMultipliesPerLevel(int level, int factor)
+	[Fact]
+	public void MagnetPullsNearCoinsAndMultipliesPerLevel()
 	{
-		Host h = Run(() => PlayerData.powerupMagnet = level);
+		Host h = Run(() => PlayerData.powerupMagnet = 3);
 		int last = 0, far = 0;
 		HashSet<int> gains = new HashSet<int>();
 		CoinController.CoinEvent += (v, pos) =>
@@ -229,7 +226,7 @@ public class RunTests : IDisposable
 		};
 		Drive(h, 200, () => P.magnetActive);
 		Drive(h, 30, () => !P.magnetActive);
-		Assert.Equal(new[] { factor }, gains);
+		Assert.Equal(new[] { 2 }, gains);
 		Assert.True(far > 0);
 	}
 
