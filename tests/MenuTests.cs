@@ -133,6 +133,7 @@ public class MenuTests
 		host.Run("click TapToStart", "wait 2");
 		for (int i = 0; i < 60 && State != S.askForContinue; i++) host.Run("wait 0.5");
 		host.Run("click MissionReport", "wait 1", "click Rate", "wait 0.1");
+		Assert.True(PlayerData.isReviewed);
 		Assert.Contains("PopUpText: Thank you for your support!", host.Show());
 		host.Run("click GameOver", "wait 1");
 		Assert.Equal(S.missionReport, State);

@@ -292,17 +292,15 @@ public class OnlineTests : IDisposable
 		Assert.Null(EtceteraAndroid.reviewTitle);
 	}
 
-	[Theory]
-	[InlineData(false, null)]
-	[InlineData(true, "Thank you for your support!")]
-	public void ReviewNeverOrRatedStopsThePrompt(bool rated, string popup)
+	// rating it: MenuTests.PopupDropsGuiEventsUntilClosed
+	[Fact]
+	public void ReviewNeverStopsThePrompt()
 	{
 		Host host = Play.Start(() => PlayerData.totalGames = 3);
 		PlayRun(host);
-		host.Run(rated ? "click Rate" : "click Never", "wait 0.1");
+		host.Run("click Never", "wait 0.1");
 		Assert.True(PlayerData.isReviewed);
-		Assert.Equal(popup != null, Play.Game.ui_POPUP.active);
-		if (popup != null) Assert.Equal(popup, Label("PopUpText").text);
+		Assert.False(Play.Game.ui_POPUP.active);
 		GameController.askForRanking();
 		Assert.Null(EtceteraAndroid.reviewTitle);
 	}
