@@ -84,19 +84,22 @@ public class MenuTests
 		Assert.False(Play.Game.ui_STATS.active);
 	}
 
-	[Theory]
-	[InlineData(0, "Come back tomorrow for your daily bonus!")]
-	[InlineData(3, "Do you really want to quit?")]
-	public void EscapeOnTitleAsksToQuitByDaysSinceFirstLogin(int days, string message)
+	[Fact]
+	public void EscapeOnTitleAsksToQuitByDaysSinceFirstLoginAndQuitsOnlyOnConfirm()
 	{
-		Host host = Play.Start(() =>
-		{
-			PlayerData.firstTimeLoginDate = TimeManager.GetTargetDateTime(-days * 86400 - 1).ToString();
-		});
+		Host host = Play.Start(() => PlayerData.firstTimeLoginDate = TimeManager.GetTargetDateTime(-1).ToString());
 		host.Run("key escape");
-		Assert.Equal(message, Muneris.alertMessage);
+		Assert.Equal("Come back tomorrow for your daily bonus!", Muneris.alertMessage);
+		Assert.Equal(new[] { "Quit", "Cancel" }, Muneris.alertButtons);
+		host.Run("click Cancel", "wait 0.1");
+		Assert.False(Engine.quitRequested);
 		Assert.Equal(S.startMenu, State);
-		host.Run("click Cancel");
+
+		PlayerData.firstTimeLoginDate = TimeManager.GetTargetDateTime(-3 * 86400 - 1).ToString();
+		host.Run("key escape");
+		Assert.Equal("Do you really want to quit?", Muneris.alertMessage);
+		host.Run("click Quit");
+		Assert.True(Engine.quitRequested);
 	}
 
 	[Theory]

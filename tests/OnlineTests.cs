@@ -305,19 +305,6 @@ public class OnlineTests : IDisposable
 		Assert.Null(EtceteraAndroid.reviewTitle);
 	}
 
-	[Fact]
-	public void QuitAlertOnTitleQuitsOnlyOnConfirm()
-	{
-		Host host = Play.Start();
-		host.Run("key escape");
-		Assert.Equal(new[] { "Quit", "Cancel" }, Muneris.alertButtons);
-		host.Run("click Cancel", "wait 0.1");
-		Assert.False(Engine.quitRequested);
-
-		host.Run("key escape", "click Quit");
-		Assert.True(Engine.quitRequested);
-	}
-
 	[Theory]
 	[InlineData(2.2, "2")]
 	[InlineData(3.2, "3")]

@@ -1,5 +1,6 @@
 // Stand-in for Prime31's FacebookManager: the events the Facebook sign-in raises. The Facebook
-// stand-in raises them; a host or test may raise them too through the public methods.
+// stand-in raises the session's opening; its sign-in does not fail, so the failure events that the
+// game listens to are never raised here.
 using System;
 
 public static class FacebookManager
@@ -12,20 +13,5 @@ public static class FacebookManager
 	public static void sessionOpened ()
 	{
 		if (sessionOpenedEvent != null) sessionOpenedEvent();
-	}
-
-	public static void loginFailed (string error)
-	{
-		if (loginFailedEvent != null) loginFailedEvent(error);
-	}
-
-	public static void reauthorizationSucceeded ()
-	{
-		if (reauthorizationSucceededEvent != null) reauthorizationSucceededEvent();
-	}
-
-	public static void reauthorizationFailed (string error)
-	{
-		if (reauthorizationFailedEvent != null) reauthorizationFailedEvent(error);
 	}
 }
