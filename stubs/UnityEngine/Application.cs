@@ -61,7 +61,6 @@ namespace UnityEngine
 	public static partial class RenderSettings
 	{
 		public static Color fogColor = Color.white;
-		public static bool fog;
 	}
 
 	public static partial class Debug

@@ -26,24 +26,16 @@ namespace UnityEngine
 		public GameObject gameObject { get { return _gameObject; } }
 		public Transform transform { get { return _gameObject.transform; } }
 		public override string name { get { return _gameObject.name; } set { _gameObject.name = value; } }
-		public string tag { get { return _gameObject.tag; } set { _gameObject.tag = value; } }
 
 		public T GetComponent<T>() where T : class { return _gameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
-		public Component GetComponent(string type) { return _gameObject.GetComponent(type); }
-		public T[] GetComponents<T>() where T : class { return _gameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() where T : class { return _gameObject.GetComponentInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>() where T : class { return _gameObject.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : class { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
 
-		public void SendMessage(string methodName) { _gameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { _gameObject.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { _gameObject.SendMessage(methodName, value, options); }
 
 		public AudioSource audio { get { return _gameObject.audio; } }
 		public Animation animation { get { return _gameObject.animation; } }
 		public Renderer renderer { get { return _gameObject.renderer; } }
-		public Camera camera { get { return _gameObject.camera; } }
 
 		/// <summary>True while the component takes part in the frame loop.</summary>
 		internal virtual bool isRunning { get { return !destroyed && _gameObject.activeInHierarchy; } }
@@ -78,8 +70,6 @@ namespace UnityEngine
 		}
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
-
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 
 		public Coroutine StartCoroutine(string methodName, object value)
 		{

@@ -5,15 +5,11 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public partial class AudioClip : Object
-	{
-		public float length = 1f;
-	}
+	public partial class AudioClip : Object { }
 
 	public partial class AudioSource : Behaviour
 	{
 		public float volume = 1f;
-		public bool loop;
 		public AudioClip clip;
 		public bool isPlaying { get; private set; }
 		/// <summary>The clip last started, by Play or PlayOneShot.</summary>
@@ -21,34 +17,23 @@ namespace UnityEngine
 
 		public void Play() { isPlaying = clip != null; lastPlayed = clip; }
 		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
 		public void PlayOneShot(AudioClip clip) { lastPlayed = clip; }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { lastPlayed = clip; }
 	}
 
 	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 
-	public partial class AnimationClip : Object
-	{
-		public float length = 1f;
-		public WrapMode wrapMode;
-	}
+	public partial class AnimationClip : Object { }
 
 	public partial class AnimationState
 	{
 		public string name;
 		public float speed = 1f;
-		public float time;
-		public bool enabled;
-		public float length = 1f;
 		public WrapMode wrapMode;
 	}
 
 	public partial class Animation : Behaviour
 	{
 		[NonSerializedClone] private Dictionary<string, AnimationState> _states = new Dictionary<string, AnimationState>();
-		public AnimationClip clip;
-		public WrapMode wrapMode;
 		/// <summary>The clip playing now, or null.</summary>
 		public string current { get; private set; }
 		private readonly Queue<string> _queued = new Queue<string>();
@@ -69,11 +54,8 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isPlaying { get { return current != null; } }
-		public bool Play() { return clip != null && Play(clip.name); }
 		public bool Play(string animation) { current = animation; _queued.Clear(); return true; }
 		public void CrossFade(string animation) { Play(animation); }
-		public void CrossFade(string animation, float fadeLength) { Play(animation); }
 		public void CrossFadeQueued(string animation) { if (current == null) Play(animation); else _queued.Enqueue(animation); }
 		public void Stop() { current = null; _queued.Clear(); }
 	}
@@ -121,7 +103,6 @@ namespace UnityEngine
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
-		public void Clear() { }
 	}
 
 	public partial class Collider : Component
@@ -129,10 +110,7 @@ namespace UnityEngine
 		public bool enabled = true;
 	}
 
-	public partial class BoxCollider : Collider
-	{
-		public Vector3 size = Vector3.one;
-	}
+	public partial class BoxCollider : Collider { }
 
 	public partial class Texture : Object
 	{

@@ -48,8 +48,6 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj) { Engine.QueueDestroy(obj, 0f); }
 
-		public static void Destroy(Object obj, float t) { Engine.QueueDestroy(obj, t); }
-
 		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
 
 		public static void DontDestroyOnLoad(Object target)

@@ -53,15 +53,11 @@ namespace UnityEngine
 			return Values.TryGetValue(key, out e) && e.ValueKind == JsonValueKind.Number ? e.GetInt32() : defaultValue;
 		}
 
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-
 		public static float GetFloat(string key, float defaultValue)
 		{
 			JsonElement e;
 			return Values.TryGetValue(key, out e) && e.ValueKind == JsonValueKind.Number ? e.GetSingle() : defaultValue;
 		}
-
-		public static string GetString(string key) { return GetString(key, string.Empty); }
 
 		public static string GetString(string key, string defaultValue)
 		{

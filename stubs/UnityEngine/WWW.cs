@@ -11,8 +11,6 @@ namespace UnityEngine
 	public partial class WWWForm
 	{
 		internal readonly Dictionary<string, string> fields = new Dictionary<string, string>();
-		public void AddField(string fieldName, string value) { fields[fieldName] = value; }
-		public void AddField(string fieldName, int i) { fields[fieldName] = i.ToString(); }
 	}
 
 	public partial class WWW : IDisposable
@@ -30,8 +28,6 @@ namespace UnityEngine
 		}
 
 		public bool isDone { get { return _task.IsCompleted; } }
-
-		public string text { get { return bytes == null ? string.Empty : System.Text.Encoding.UTF8.GetString(bytes); } }
 
 		public Texture2D texture
 		{
