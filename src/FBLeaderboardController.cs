@@ -61,6 +61,8 @@ public class FBLeaderboardController : MonoBehaviour {
 			Debug.Log("FB Leaderboard: init rountine 2");
 			if(Facebook.instance.appAccessToken == null){
 				getAccessToken();
+			}else{
+				onAppAccessTokenFetched(Facebook.instance.appAccessToken);
 			}
 		}
 	}
@@ -82,6 +84,7 @@ public class FBLeaderboardController : MonoBehaviour {
 
 	private void onLoginSucceeded(){
 		Debug.Log("FB Leaderboard: onLoginSucceeded");
+		removeFBListeners();
 		getAccessToken();
 	}
 
@@ -174,7 +177,7 @@ public class FBLeaderboardController : MonoBehaviour {
 	private void onGetScoresCompleted(string key, object values){
 		Debug.Log("FB Leaderboard: onGetScoresCompleted: " + key);
 		_scoreInfos = new List<ScoreInfo>();
-		ArrayList scoreList = (values as Hashtable)["data"] as ArrayList;
+		ArrayList scoreList = (values is Hashtable) ? (values as Hashtable)["data"] as ArrayList : null;
 		ScoreInfo scoreInfo;
 		bool acceptScore;
 		
@@ -200,9 +203,9 @@ public class FBLeaderboardController : MonoBehaviour {
 									acceptScore = false;
 									break;
 								}
-							}else if(de2.Key.ToString() == "id"){
+							}else if(de.Key.ToString() == "user" && de2.Key.ToString() == "id"){
 								scoreInfo.fbID = de2.Value.ToString();
-							}else if(de2.Key.ToString() == "name"){
+							}else if(de.Key.ToString() == "user" && de2.Key.ToString() == "name"){
 								scoreInfo.name = de2.Value.ToString();
 							}
 						}
@@ -220,7 +223,7 @@ public class FBLeaderboardController : MonoBehaviour {
 		foreach(ScoreInfo scoreInfoForThumbnail in _scoreInfos){
 			getThumbnail(scoreInfoForThumbnail.fbID);
 		}
-		if(found){
+		if(found || scoreList.Count == 0){
 			if(OnScoresGet != null){
 				OnScoresGet(_scoreInfos);
 			}

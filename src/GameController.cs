@@ -941,6 +941,11 @@ public class GameController : MonoBehaviour
 				case GameController.gameState.missionReport:
 					//do nothing, forcing user to continue
 					break;
+
+				// Declining the continue ends the run on the mission report, which banks its stats.
+				case GameController.gameState.askForContinue:
+					_Instance.guiEvent (GuiEvents.GuiEventType.MissionReport);
+					break;
 					
 				default:
 					_Instance.guiEvent (GuiEvents.GuiEventType.MainMenu);
@@ -1653,8 +1658,8 @@ public class GameController : MonoBehaviour
 			tc_Invis.enabled = playerController.isInvisible;
 			tc_Boost.enabled = playerController.isBoosting;
 
-			buttonBoost1000.transform.gameObject.SetActiveRecursively( ahead1000Active );
-			buttonBoost2500.transform.gameObject.SetActiveRecursively( ahead2500Active );
+			buttonBoost1000.transform.gameObject.SetActiveRecursively( _ahead1000Visible > 0 && !isAheadUsed );
+			buttonBoost2500.transform.gameObject.SetActiveRecursively( _ahead2500Visible > 0 && !isAheadUsed );
 
 			buttonResurrect.transform.gameObject.SetActiveRecursively(PlayerData.utilsResurrect > 0);
 		}
@@ -2314,7 +2319,7 @@ public class GameController : MonoBehaviour
 		StartCoroutine("disableThemeTitle", 3);
 	}
 	
-	private IEnumerator disableThemeTitle(int waitTime)
+	private IEnumerator disableThemeTitle(float waitTime)
 	{
 		yield return new WaitForSeconds(waitTime);
 		dialogInfo_ChangeTheme.uib_Hide.Play(true);

@@ -258,7 +258,7 @@ public class StorePowerup : MonoBehaviour {
 			case PowerupsController.PowerupType.Invisible:
 				if(curLvl == 0){
 					_UIlocalize_currentDesc.key = "Invisibility";
-					_UIlocalize_upgradeDesc.key = "flying_unlock";
+					_UIlocalize_upgradeDesc.key = "invisibility_unlock";
 				}
 				if(curLvl == 1){
 					_UIlocalize_currentDesc.key = "invisibility_150";

@@ -81,11 +81,14 @@ public class UpgradeBtnController : MonoBehaviour {
 	
 	public void upgradeItem(){
 		
+		// A row at its max level is not charged, however few levels its icon names give it.
+		if(getCurrentItemLv() >= (itemIconName.Length-1)){
+			return;
+		}
+		
 		int coins = PlayerData.availableCoins;
 		int requiredCoins = getRequiredCoinsForUpgrade();
 		
-		// Unlike the power-up tiles, there is no level check before the charge. At max level
-		// getRequiredCoinsForUpgrade returns 0, so the charge is 0 and Upgrade exits early.
 		if(requiredCoins > coins){
 			Debug.Log("Not enough money");
 			if(OnPurchaseUpgradeNotEnoughCoins != null){

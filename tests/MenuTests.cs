@@ -117,13 +117,17 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void EscapeResumesPauseAndIsIgnoredOnMissionReport()
+	public void EscapeResumesPauseDeclinesTheContinueAndIsIgnoredOnMissionReport()
 	{
 		Host host = Play.Start();
 		host.Run("click TapToStart", "wait 2", "click Pause", "wait 1", "key escape", "wait 0.1");
 		Assert.Equal(S.playing, State);
 		for (int i = 0; i < 60 && State != S.askForContinue; i++) host.Run("wait 0.5");
-		host.Run("click MissionReport", "wait 2", "key escape", "wait 1");
+		// declining the continue ends the run on the report, which banks it
+		host.Run("key escape", "wait 2");
+		Assert.Equal(S.missionReport, State);
+		Assert.Equal(1, PlayerData.totalGames);
+		host.Run("key escape", "wait 1");
 		Assert.Equal(S.missionReport, State);
 		Assert.True(Play.Game.ui_MISSIONREPORT.active);
 	}
@@ -281,6 +285,13 @@ public class MenuTests
 		Assert.Contains("Gear_Helmet/uiLabel_InfoDesc: hat_desc", host.Show());
 		host.Run("click Helmet_Info");
 		Assert.False(helmet.uiLabel_InfoDesc.enabled);
+
+		// a row of fewer icon names is at its max sooner, and is not charged there
+		Part<UpgradeBtnController>("Gear_Shield").itemIconName = new[] { "UI_Shield_locked", "Shield_1" };
+		PlayerData.utilsShield = 1;
+		host.Run("click Shield_Upgrade");
+		Assert.Equal(4000, PlayerData.availableCoins);
+		Assert.Equal(1, PlayerData.utilsShield);
 	}
 
 	[Fact]

@@ -81,15 +81,26 @@ public class OnlineTests : IDisposable
 
 		host.Run("click MainMenu", "wait 1");
 		Assert.Null(Host.Find("rank_1"));
+
+		// a failed scores request shows no rows and throws nothing
+		Facebook.instance.requestError = "network error";
+		host.Run("click Facebook", "wait 1");
+		Assert.Null(Host.Find("rank_1"));
+		Assert.Equal(0, Engine.errorCount);
+		Assert.Contains("FB Leaderboard: onGetScoresCompleted invalid result", log);
 	}
 
 	[Theory]
-	[InlineData(true)]
-	[InlineData(false)]
-	public void NewBestIsPostedWhenLoggedInElseKeptPending(bool loggedIn)
+	[InlineData(true, false)]
+	[InlineData(true, true)]
+	[InlineData(false, false)]
+	public void NewBestIsPostedWhenLoggedInElseKeptPending(bool loggedIn, bool profileFailed)
 	{
 		Host host = Play.Start();
+		// a profile request that failed at login leaves the token without the player's id
+		if (profileFailed) Facebook.instance.requestError = "network error";
 		if (loggedIn) host.Run("click Options", "wait 1", "click LoginFacebook", "wait 1", "click MainMenu", "wait 1");
+		Facebook.instance.requestError = null;
 		PlayRun(host);
 		int best = PlayerData.highestScore;
 		Assert.True(best > 0);

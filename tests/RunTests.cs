@@ -276,6 +276,9 @@ public class RunTests : IDisposable
 		Host h = Run(() => { PlayerData.utilsAhead1000 = 1; PlayerData.utilsResurrect = 1; });
 		h.Run("click Ahead1000");
 		Assert.True(P.isBoosting && G.ahead1000Active && PlayerData.utilsAhead1000 == 0);
+		// a pause does not offer the used head start again
+		h.Run("click Pause", "wait 0.5", "click Resume");
+		Assert.False(G.buttonBoost1000.active);
 		int from = P.distanceTravelled;
 		Drive(h, 30, () => !P.isBoosting);
 		Assert.InRange(P.distanceTravelled - from, 395, 410);

@@ -29,6 +29,8 @@ public class Facebook
 
 	public bool debugRequests;
 	public string appAccessToken;
+	// A test may make "me" and the scores request fail, as on a network error: they answer this.
+	public string requestError;
 
 	// Shares made through showPostMessageDialogWithOptions: picture, name, link, caption.
 	public readonly List<Hashtable> posts = new List<Hashtable>();
@@ -79,9 +81,9 @@ public class Facebook
 	public void graphRequest (string graphPath, Prime31.HTTPVerb httpMethod, Action<string, object> completionHandler)
 	{
 		logRequest(httpMethod + " " + graphPath);
-		if (!_sessionValid)
+		if (!_sessionValid || requestError != null)
 		{
-			completionHandler("no session", null);
+			completionHandler(requestError ?? "no session", null);
 			return;
 		}
 		if (graphPath != "me")
@@ -135,6 +137,11 @@ public class Facebook
 	public void getScores (string userId, Action<string, object> completionHandler)
 	{
 		logRequest("get scores for " + userId);
+		if (requestError != null)
+		{
+			completionHandler(requestError, null);
+			return;
+		}
 		ArrayList data = new ArrayList();
 		foreach (Score entry in _scores)
 		{
