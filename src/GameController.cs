@@ -1386,7 +1386,7 @@ public class GameController : MonoBehaviour
 				if(isShowingMap)
 				{
 					StopCoroutine("disableThemeTitle");
-					StartCoroutine("disableThemeTitle", 0);
+					StartCoroutine("disableThemeTitle", 0f);
 				}
 
 				// MainMenu destroys and recreates the player object, so any reference to the old
@@ -2316,7 +2316,7 @@ public class GameController : MonoBehaviour
 		dialogInfo_ChangeTheme.uib_Display.Play(true);
 		// disableThemeTitle is started by name so that Pause and MainMenu can stop it with
 		// StopCoroutine(string).
-		StartCoroutine("disableThemeTitle", 3);
+		StartCoroutine("disableThemeTitle", 3f);
 	}
 	
 	private IEnumerator disableThemeTitle(float waitTime)

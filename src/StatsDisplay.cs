@@ -46,7 +46,7 @@ public class StatsDisplay : MonoBehaviour
         highestMultiplier.text = "x" + PlayerData.highestMultiplier.ToString();
         // Started by name so StopAllCoroutines can end them; reveals are staggered half a second
         // apart, from 1 s to 3.5 s.
-        StartCoroutine("showHighestScore", 1);
+        StartCoroutine("showHighestScore", 1f);
         StartCoroutine("showLongestRun", 1.5f);
         StartCoroutine("showMostCoins", 2f);
         StartCoroutine("showTotalGames", 2.5f);

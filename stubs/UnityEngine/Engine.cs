@@ -221,7 +221,7 @@ namespace UnityEngine
 		{
 			if (arg == null || type.IsInstanceOfType(arg)) return arg;
 			if (arg is IConvertible && typeof(IConvertible).IsAssignableFrom(type))
-				return System.Convert.ChangeType(arg is float f && type == typeof(int) ? Math.Round(f) : arg, type);
+				return System.Convert.ChangeType(arg, type);
 			return arg;
 		}
 
