@@ -1661,7 +1661,7 @@ public class GameController : MonoBehaviour
 			buttonBoost1000.transform.gameObject.SetActiveRecursively( _ahead1000Visible > 0 && !isAheadUsed );
 			buttonBoost2500.transform.gameObject.SetActiveRecursively( _ahead2500Visible > 0 && !isAheadUsed );
 
-			buttonResurrect.transform.gameObject.SetActiveRecursively(PlayerData.utilsResurrect > 0);
+			buttonResurrect.transform.gameObject.SetActiveRecursively(PlayerData.utilsResurrect > 0 && !playerController.angelWings.active);
 		}
 
 		enableAd();
@@ -2860,6 +2860,11 @@ public class GameController : MonoBehaviour
 
 	public void toMissionReport()
 	{
+		// The continue dialog's buttons still take taps while it hides: a second one banks nothing.
+		if (currentGameState == gameState.missionReport)
+		{
+			return;
+		}
 		// updateStats must run before the analytics below and before any later reset, because it
 		// reads the run's coins, score and distance.
 		updateStats ();
@@ -2883,7 +2888,8 @@ public class GameController : MonoBehaviour
 	{			
 		FlurryController.LogEvent ("@ Clicked Continue");
 		
-		if( !canContinue() )
+		// A second tap while the dialog hides finds the run going again and charges nothing.
+		if( currentGameState != gameState.askForContinue || !canContinue() )
 		{
 			return;
 		}

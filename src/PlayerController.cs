@@ -359,6 +359,10 @@ public class PlayerController : MonoBehaviour
 		
 		changeCell(_currentCell.getNext(pendingDirection));
 		
+		// A jump, slide or stumble cut short by the death does not carry on into the new cell.
+		_playerJump = -1f;
+		_playerDuck = _playerStumble = 0f;
+		_pendingJump = _pendingDuck = false;
 		currentAction = playerAction.running;
 		
 		if(_isBoosting == false)

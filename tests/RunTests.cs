@@ -273,7 +273,7 @@ public class RunTests : IDisposable
 	[Fact]
 	public void HeadStartAndResurrectButtonsActInARun()
 	{
-		Host h = Run(() => { PlayerData.utilsAhead1000 = 1; PlayerData.utilsResurrect = 1; });
+		Host h = Run(() => { PlayerData.utilsAhead1000 = 1; PlayerData.utilsResurrect = 2; });
 		h.Run("click Ahead1000");
 		Assert.True(P.isBoosting && G.ahead1000Active && PlayerData.utilsAhead1000 == 0);
 		// a pause does not offer the used head start again
@@ -283,7 +283,10 @@ public class RunTests : IDisposable
 		Drive(h, 30, () => !P.isBoosting);
 		Assert.InRange(P.distanceTravelled - from, 395, 410);
 		h.Run("click Resurrect");
-		Assert.Equal(0, PlayerData.utilsResurrect);
+		Assert.Equal(1, PlayerData.utilsResurrect);
+		// nor the resurrect while its wings are on
+		h.Run("click Pause", "wait 0.5", "click Resume");
+		Assert.False(G.buttonResurrect.active);
 		Drive(h, 30, () => !P.isInvisible);
 		Caught(h);
 		h.Run("wait 2.5");
@@ -367,10 +370,20 @@ public class RunTests : IDisposable
 		Assert.Equal("200", Label(h, "uiLabel_continuePrice"));
 		Assert.Equal(S.askForContinue, G.currentGameState);
 		int coins = G.currentCoins, score = G.currentScore, distance = P.distanceTravelled;
-		h.Run("click MissionReport");
+		// a second tap while the dialog hides banks nothing more
+		h.Run("click MissionReport", "click MissionReport");
 		Assert.Equal(S.missionReport, G.currentGameState);
 		Assert.Equal(new[] { 1, 150 + coins, score, distance, distance },
 			new[] { PlayerData.totalGames, PlayerData.availableCoins, PlayerData.highestScore, PlayerData.longestRun, PlayerData.totalDistance });
+	}
+
+	[Fact]
+	public void ADoubleTapOnTheContinueChargesOnce()
+	{
+		Host h = Run(() => PlayerData.availableCoins = 300);
+		Caught(h);
+		h.Run("wait 2.5", "click Continue", "click Continue");
+		Assert.Equal(200, PlayerData.availableCoins);
 	}
 
 	[Fact]
