@@ -5,7 +5,7 @@ using Xunit;
 using M = MissionsController.MissionList;
 using S = GameController.gameState;
 
-/// <summary>Missions and the question continue (issue 5): each job from the title, then the rules they rest on.</summary>
+/// <summary>Missions and the question continue: each job from the title, then the rules they rest on.</summary>
 public class MissionTests
 {
 	static GameController G { get { return Play.Game; } }

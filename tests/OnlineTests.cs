@@ -11,7 +11,7 @@ using UnityEngine;
 using Xunit;
 using S = GameController.gameState;
 
-/// <summary>Online services (issue 7): each job from the start, then the rules the jobs rest on.</summary>
+/// <summary>Online services: each job from the start, then the rules the jobs rest on.</summary>
 public class OnlineTests : IDisposable
 {
 	// The log lines of the test.

@@ -12,7 +12,7 @@ using R = PlayerController.playerCollisionResult;
 using S = GameController.gameState;
 using Rnd = UnityEngine.Random;
 
-/// <summary>The run (issue 4): each job from the title's tap, then the rules the jobs rest on.</summary>
+/// <summary>The run: each job from the title's tap, then the rules the jobs rest on.</summary>
 public class RunTests : IDisposable
 {
 	// later tests start level
@@ -392,7 +392,7 @@ public class RunTests : IDisposable
 		Host h = Run();
 		Drive(h, 60, () => P.currentCell.type == CT.L_Tile);
 		h.Run("wait 3.5");
-		// the fourth of the death reason's texts (mend 5)
+		// the fourth of the death reason's texts
 		int seed = 0;
 		do Rnd.seed = ++seed; while (Rnd.Range(1, 5) != 4);
 		Rnd.seed = seed;

@@ -4,7 +4,7 @@ using Xunit;
 using C = PlayerController.playerCharacters;
 using S = GameController.gameState;
 
-/// <summary>Character store, IAP and daily bonus (issue 6): each job from the title, then the rules they rest on.</summary>
+/// <summary>Character store, IAP and daily bonus: each job from the title, then the rules they rest on.</summary>
 public class StoreTests
 {
 	static GameController G { get { return Play.Game; } }
