@@ -162,7 +162,7 @@ public class EventSystemController : MonoBehaviour {
 	private bool loadUser() {
 		string savePath = LocalSaveConfig.GetSavePath("EventUserData");
 		if (ES2.Exists(savePath, LocalSaveConfig.ES2Config)) {
-			eventUserData = (EventUserData)ESXMLSerializer.Deserialize<EventUserData> ("EventUserData");
+			eventUserData = ESXMLSerializer.Deserialize<EventUserData> ("EventUserData");
 			return true;
 		}
 		return false;
@@ -180,7 +180,7 @@ public class EventSystemController : MonoBehaviour {
 	private List<EventSave> loadEventSaves() {
 		string savePath = LocalSaveConfig.GetSavePath("EventSave");
 		if (ES2.Exists(savePath, LocalSaveConfig.ES2Config)) {
-			eventSaves = (List<EventSave>)ESXMLSerializer.Deserialize<List<EventSave>> ("EventSave");
+			eventSaves = ESXMLSerializer.Deserialize<List<EventSave>> ("EventSave");
 		} else {
 			eventSaves = new List<EventSave>();
 			ESXMLSerializer.Serialize("EventSave", eventSaves);
@@ -298,7 +298,7 @@ public class EventSystemController : MonoBehaviour {
 		EventData targetEventData = null;
 		EventSave targetEventSave = null;
 		foreach (EventData ed in eventDatas) {
-			string language2 = Application.systemLanguage.ToString();
+			string eventLanguage = Application.systemLanguage.ToString();
 			if (ed.now < ed.start_date || ed.now > ed.end_date) {
 				continue;
 			}
@@ -315,9 +315,9 @@ public class EventSystemController : MonoBehaviour {
 					break;
 				}
 				bool valid = true;
-				if (!ed.eventConfigData.eventBannerDatas.ContainsKey(language2)) {
+				if (!ed.eventConfigData.eventBannerDatas.ContainsKey(eventLanguage)) {
 					if (ed.eventConfigData.eventBannerDatas.ContainsKey(ed.eventConfigData.default_lang)) {
-						language2 = ed.eventConfigData.default_lang;
+						eventLanguage = ed.eventConfigData.default_lang;
 					} else {
 						valid = false;
 						this.dispatchFailMsg("Language setting error");
@@ -327,7 +327,7 @@ public class EventSystemController : MonoBehaviour {
 					if (targetEventData == null || targetEventData.priority > ed.priority) {
 						targetEventData = ed;
 						targetEventSave = es;
-						language = language2;
+						language = eventLanguage;
 					}
 				}
 			}
