@@ -186,7 +186,7 @@ public class GameController : MonoBehaviour
 	private int _StarLevel2Count;
 	private int _StarLevel3Count;
 	private int _normalCoinsCollected;
-	private int _numCoinsUsedInThisRound;
+	private int _numCoinsCollectedInThisRound;
 	private float _ahead1000Visible;
 	private float _ahead2500Visible;
 	private string _cellMessage;
@@ -198,7 +198,7 @@ public class GameController : MonoBehaviour
 	private int _flyOffCoinIndex;
 	private Mission _mission;
 	private float _missionDisplayTimeOut;
-	private int _achievedMissionCount;
+	private int _runMultiplier;
 	/// <summary>
 	/// This is a return stack for the purchase screens. See the ToPreviousState case.
 	/// </summary>
@@ -498,7 +498,7 @@ public class GameController : MonoBehaviour
 	
 	public void unlockMission (MissionsController.MissionList mission)
 	{
-		_achievedMissionCount++;
+		_runMultiplier++;
 		showMission (mission);
 	}
 	
@@ -730,9 +730,9 @@ public class GameController : MonoBehaviour
 		{
 			coinsLabel.text = _currentCoins.ToString("D4");
 			scoreLabel.text = _currentScore.ToString("D8");
-			// Shows the multiplier count without the x1 base that currentMultiplier adds. That
-			// base is included from the start of the run.
-			multiLabel.text = "x" + _achievedMissionCount;
+			// The run's multiplier: currentMultiplier, x1 base included, at the start of the run, plus
+			// one for each mission achieved in it.
+			multiLabel.text = "x" + _runMultiplier;
 			distanceLabel.text = playerController.distanceTravelled.ToString("D7") + "m";
 
 			sliderBarEffChecking();
@@ -758,7 +758,7 @@ public class GameController : MonoBehaviour
 			pauseCoins.text = _currentCoins.ToString("D4");
 			pauseScore.text = _currentScore.ToString("D8");
 			pauseDistance.text = _currentDistanceRun.ToString("D4") + "m";
-			pauseMultiplier.text = "x" + _achievedMissionCount;
+			pauseMultiplier.text = "x" + _runMultiplier;
 		}
 		
 		if (currentGameState == gameState.gameOver)
@@ -766,7 +766,7 @@ public class GameController : MonoBehaviour
 			gameoverCoins.text = _currentCoins.ToString("D4");
 			gameoverScore.text = _currentScore.ToString("D8");
 			gameoverDistance.text = _currentDistanceRun.ToString("D4") + "m";
- 			gameoverMultiplier.text = "x" + _achievedMissionCount;
+ 			gameoverMultiplier.text = "x" + _runMultiplier;
 			_UILocalizeWithFont_gameoverReason.key = _deathMessageKey;
 			_UILocalizeWithFont_gameoverReason.Localize();
 		}
@@ -881,7 +881,7 @@ public class GameController : MonoBehaviour
 		    playerController.currentAction != PlayerController.playerAction.dead &&
 		    playerController.currentAction != PlayerController.playerAction.dying )
 		{
-			int multi = _achievedMissionCount;
+			int multi = _runMultiplier;
 			int dist = _currentDistanceRun;
 			int coins = _currentCoins;
 			int star1count = _StarLevel1Count;
@@ -984,7 +984,7 @@ public class GameController : MonoBehaviour
 		_normalCoinsCollected += coinPlus;
 		// This counts coin pickups, not coin value. setStageGetCoins shows it on the map and then
 		// clears it.
-		_numCoinsUsedInThisRound++;
+		_numCoinsCollectedInThisRound++;
 
 
 		// Any exception from the fly-off coin visuals is swallowed, so collecting still counts the
@@ -1251,7 +1251,7 @@ public class GameController : MonoBehaviour
 		playerController.playRandomAnimation (playerController.clipsRun);
 		
 		// set the base multiplier from any enabled missions they have already completed
-		_achievedMissionCount = currentMultiplier;
+		_runMultiplier = currentMultiplier;
 		
 		_currentCoins = 0;
 		_currentScore = 0;
@@ -1268,7 +1268,7 @@ public class GameController : MonoBehaviour
 		numResurrectUsed = 0;
 		numStumbles = 0;
 		numPowerupsCollected = 0;
-		_numCoinsUsedInThisRound = 0;
+		_numCoinsCollectedInThisRound = 0;
 		_isFadingInMusic = false;
 		_isFadingOutMusic = false;
 		_numOfThemePerGame = 0;
@@ -1707,9 +1707,9 @@ public class GameController : MonoBehaviour
 		
 		PlayerData.totalDistance += _currentDistanceRun;
 		
-		if (_achievedMissionCount > PlayerData.highestMultiplier) 
+		if (_runMultiplier > PlayerData.highestMultiplier) 
 		{
-			PlayerData.highestMultiplier = _achievedMissionCount;
+			PlayerData.highestMultiplier = _runMultiplier;
 		}
 	}
 
@@ -2346,12 +2346,12 @@ public class GameController : MonoBehaviour
 	{
 		yield return new WaitForSeconds(time);
 		uiLabel_StageGetCoins.enabled = false;
-		uiLabel_StageGetCoins.text = _numCoinsUsedInThisRound.ToString();
+		uiLabel_StageGetCoins.text = _numCoinsCollectedInThisRound.ToString();
 		uiLabel_StageGetCoins.enabled = true;
 		
 		uiLabel_StageGetCoins.gameObject.AddComponent<TypewriterEffect>().charsPerSecond = 50;
 		// Cleared after display, so the next stage counts only its own pickups.
-		_numCoinsUsedInThisRound = 0;
+		_numCoinsCollectedInThisRound = 0;
 	}
 	
 	public void disableMapAnimation()

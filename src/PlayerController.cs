@@ -839,10 +839,10 @@ public class PlayerController : MonoBehaviour
 			if(bootsUpgrades[PlayerData.utilsBoots])
 			{
 				
-				int _count = PlayerData.utilsBoots;
+				int _bootsLevel = PlayerData.utilsBoots;
 				for(int i =1; i<boots.Count; i++)
 				{
-					boots[i].enabled = (i == _count);
+					boots[i].enabled = (i == _bootsLevel);
 				}
 			}		
 		}
@@ -1077,7 +1077,7 @@ public class PlayerController : MonoBehaviour
 			if(auto || _isBoosting)
 			{	
 				// In auto and boost, the way through bends is picked at 0.75 ahead. T tiles are
-				// decided on entry, at 924.
+				// decided on entry, when the cell changes.
 				if(_currentCell.type != RoadCell.cellType.T_Tile)
 				{
 					//determine pending direction in advance if near the end and no button is being pressed
@@ -1095,15 +1095,15 @@ public class PlayerController : MonoBehaviour
 		//invisibility timer
 		if(_isInvisible)
 		{
-			int _invisDistanceOrigin = StorePowerup.GetInvisibilityDistance();
-			float _locExInvisDist = (float)_invisDistanceStart + (float)_invisDistanceOrigin;	
+			int _invisDistance = StorePowerup.GetInvisibilityDistance();
+			float _invisDistanceEnd = _invisDistanceStart + _invisDistance;	
 			// Within playerSpeed*30 of the end, the countdown is called on every frame until
 			// expiry. Example: an end at 1500 and speed 2 start it at 1440.
-			if(distanceTravelled >= _locExInvisDist-(playerSpeed*30f)) {
+			if(distanceTravelled >= _invisDistanceEnd-(playerSpeed*30f)) {
 				gameController.countDownInvi();
 			}
 				
-			if (distanceTravelled-_invisDistanceStart >= _invisDistanceOrigin) 
+			if (distanceTravelled-_invisDistanceStart >= _invisDistance) 
 			{
 				_isInvisible = false;
 				meshRenderer.material = matNormal;
@@ -1140,10 +1140,10 @@ public class PlayerController : MonoBehaviour
 				_boostDistance = StorePowerup.GetBoostDistance();
 			}
 			
-			float _locExBoostDist = (float)_boostDistanceStart + (float)_boostDistance;
+			float _boostDistanceEnd = _boostDistanceStart + _boostDistance;
 			
 			
-            if (distanceTravelled >= _locExBoostDist-(playerSpeed*30f))
+            if (distanceTravelled >= _boostDistanceEnd-(playerSpeed*30f))
 			{
 				gameController.countDownBoost();
 			}
@@ -1173,8 +1173,8 @@ public class PlayerController : MonoBehaviour
 		if(_magnetActive)
 		{
 			int _magnetDuration = StorePowerup.GetMagnetDuration();
-			float _locExMagnetDist = (float)_magnetDistanceStart + (float)_magnetDuration;	
-			if(distanceTravelled >= _locExMagnetDist-(playerSpeed*30f))
+			float _magnetDistanceEnd = _magnetDistanceStart + _magnetDuration;	
+			if(distanceTravelled >= _magnetDistanceEnd-(playerSpeed*30f))
 			{
 				gameController.countDownMagnet();
 			}
